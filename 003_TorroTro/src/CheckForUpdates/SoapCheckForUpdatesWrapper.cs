@@ -1,0 +1,85 @@
+using System;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web.Services.Description;
+using System.Xml.Linq;
+using TorroTro.Utilities;
+
+namespace TorroTro.CheckForUpdates
+{
+    /// <summary>
+    /// Sends the update check as a SOAP 1.1 POST and hands the HTTP reply to SoapResponseParser.
+    /// </summary>
+    internal class SoapCheckForUpdatesWrapper: ICheckForUpdatesWrapper
+    {
+        private readonly IDotNetRegistryReader _dotNetRegistryReader;
+        private readonly HttpClient _httpClient;
+        public SoapCheckForUpdatesWrapper(IDotNetRegistryReader dotNetRegistryReader, HttpClient httpClient)
+        {
+            _dotNetRegistryReader = dotNetRegistryReader ?? throw new ArgumentNullException(nameof(dotNetRegistryReader));
+            _httpClient = httpClient ?? throw new ArgumentNullException(nameof(httpClient));
+        }
+
+        /// <summary>
+        /// Throws CheckForUpdatesException for a file URI or a non-success HTTP status;
+        /// cancellation is passed through to the send.
+        /// </summary>
+        public async Task<UpdateResponse> SendCheckForUpdatesRequestAsync(ProductInfo productInfo, CancellationToken cancellationToken, Uri serverUri)
+        {
+            // Reading IsFile throws if serverUri is null, so a null address fails here, before any
+            // request is built.
+            if (serverUri.IsFile)
+            {
+                throw new CheckForUpdatesException("Expected web URI. Tried to use file URI: " + serverUri.AbsoluteUri);
+            }
+
+            var httpResponseMessage = await GetHttpRequestUpdateResponseMessage(productInfo, cancellationToken, serverUri);
+            var soapResponseParser = new SoapResponseParser();
+            // The null-conditional reads only shield this call; a null productInfo has already
+            // thrown while the envelope was built.
+            return await soapResponseParser.ParseUpdateResponseMessage(httpResponseMessage, productInfo?.Product, productInfo?.CurrentVersion);
+        }
+        internal XElement BuildSoapEnvelope(ProductInfo productInfo)
+        {
+            var currentCultureInfo = System.Globalization.CultureInfo.CurrentUICulture;
+            
+            XNamespace soapNameSpace = "http://schemas.xmlsoap.org/soap/envelope/";
+            XNamespace localHostNameSpace = "http://localhost/TorroTro";
+            
+            var soapElements = new XElement(soapNameSpace + "Envelope", new XAttribute(XNamespace.Xmlns + "xsi", "http://www.w3.org/2001/XMLSchema-instance"), new XAttribute(XNamespace.Xmlns + "xsd", "http://www.w3.org/2001/XMLSchema"), new XAttribute(XNamespace.Xmlns + "soap", "http://schemas.xmlsoap.org/soap/envelope/"), new XElement(soapNameSpace + "Body", new XElement(localHostNameSpace + "CheckForUpdates", new XElement(localHostNameSpace + "product", productInfo.Product),
+                new XElement(localHostNameSpace + "currentVersion", $"{productInfo.CurrentVersion.Major}.{productInfo.CurrentVersion.Minor}.{productInfo.CurrentVersion.Build}"),
+                new XElement(localHostNameSpace + "language", currentCultureInfo.ThreeLetterWindowsLanguageName),
+                new XElement(localHostNameSpace + "keyType"), new XElement(localHostNameSpace + "key"),
+                new XElement(localHostNameSpace + "os", Environment.OSVersion.Version),
+                new XElement(localHostNameSpace + "dotNet", _dotNetRegistryReader.GetHighestDotNetVersion()), new XElement(localHostNameSpace + "processor"), new XElement(localHostNameSpace + "bitness", "64"),
+                new XElement(localHostNameSpace + "KeyVersion", "0"))));
+
+            return soapElements;
+        }
+        internal async Task<HttpResponseMessage> GetHttpRequestUpdateResponseMessage(ProductInfo productInfo, CancellationToken cancellationToken, Uri serverUri)
+        {
+            var content = new StringContent(BuildSoapEnvelope(productInfo).ToString(), System.Text.Encoding.UTF8, "text/xml");
+            // The SOAPAction header must match the operation's namespace and name in the body.
+            content.Headers.Add("SOAPAction", "http://localhost/TorroTro/CheckForUpdates");
+            
+            var request = new HttpRequestMessage
+            {
+                Method = HttpMethod.Post,
+                RequestUri = serverUri,
+                Content = content
+            };
+           
+            // The product version here is the full Version string, unlike the three-part version
+            // in the envelope, and the OS part is fixed text.
+            request.Headers.Add("User-Agent", $"{productInfo.Product}/{productInfo.CurrentVersion} (Windows NT 10.0; Win64; x64)");
+            var httpResponseMessage = await _httpClient.SendAsync(request, cancellationToken);
+            if (!httpResponseMessage.IsSuccessStatusCode)
+            {
+                throw new CheckForUpdatesException($"HTTP request failed with status code: {httpResponseMessage.StatusCode}");
+            }
+            
+            return httpResponseMessage;
+        }
+    }
+}

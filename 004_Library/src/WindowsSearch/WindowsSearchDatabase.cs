@@ -1,0 +1,41 @@
+using System;
+using System.Data.Common;
+using System.Data.OleDb;
+
+namespace Library.WindowsSearch
+{
+    internal sealed class WindowsSearchDatabase : IDatabase
+    {
+        /// <summary>
+        /// OLE DB provider for the Windows Search index.
+        /// </summary>
+        private const string _connectionString = "Provider=Search.CollatorDSO;Encrypt=yes;Extended Properties=\"Application=Windows\"";
+
+        public OleDbCommand Query(string sql)
+        {
+            // The connection opens once, on first use; if opening fails it stays null and every
+            // query returns null.
+            var con = _oleDBConnection.Value;
+            if (con == null)
+            {
+                return null;
+            }
+            var command = new OleDbCommand(sql, con);
+            return command;
+        }
+
+        private Lazy<OleDbConnection> _oleDBConnection = new Lazy<OleDbConnection>(() =>
+        {
+            OleDbConnection connection = null;
+            try
+            {
+                connection = new OleDbConnection(_connectionString);
+                connection.Open();
+            }
+            catch (System.Exception)
+            {
+            }
+            return connection;
+        });
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SnagitCommonDotNet
+{
+    public class MenuStyleSelector : StyleSelector
+    {
+        public override Style SelectStyle(object item, DependencyObject container)
+        {
+            if (item == null)
+            {
+                return ((FrameworkElement)container).FindResource("SeparatorStyle") as Style;
+            }
+            else
+            {
+                return ((FrameworkElement)container).FindResource("DynamicMenuItemStyle") as Style;
+            }
+        }
+    }
+}
