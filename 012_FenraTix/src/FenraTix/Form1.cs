@@ -62,10 +62,8 @@ namespace FenraTix
 
             //Set all icons and text strings
             trayIcon.Text = CommonManagedRes.UpdaterClient.WindowTitleText;
-            string AssemblyDir = Assembly.GetExecutingAssembly().Location;
-            // Strips the file name so the icon is read from the executable's folder, e.g.
-            // C:\App\FenraTix.exe becomes C:\App.
-            AssemblyDir = AssemblyDir.Remove(AssemblyDir.LastIndexOf('\\'));
+            // The icon is read from the executable's folder, e.g. C:\App\FenraTix.exe gives C:\App.
+            string AssemblyDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             trayIcon.Icon = new Icon(Path.Combine(AssemblyDir, "SOLVOFENIcon.ico"));
             trayIcon.Visible = true;
 
