@@ -11,6 +11,7 @@ namespace Examples
         static readonly Dictionary<string, Action> Examples = new Dictionary<string, Action>
         {
             ["mobileconnect"] = MobileConnectExample.Run,
+            ["torrotro"] = TorroTroExample.Run,
         };
 
         static int Main(string[] args)

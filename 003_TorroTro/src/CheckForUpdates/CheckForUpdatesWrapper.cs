@@ -31,7 +31,7 @@ namespace TorroTro.CheckForUpdates
         /// <param name="cancellationToken">CheckForUpdatesAsync cancellation token, if canceled operation can throw <see cref="OperationCanceledException"/>.</param>
         /// <param name="serverUri">ServerUri that was set in TorroTroConfigSection</param>
         /// <returns>Parsed version of UpdateResponse XML from <see cref="HttpResponseMessage"/>.</returns>
-        public async Task<UpdateResponse> SendSoapRequestAsync(ProductInfo productInfo, System.Threading.CancellationToken cancellationToken, System.Uri serverUri)
+        public async Task<UpdateResponse> SendCheckForUpdatesRequestAsync(ProductInfo productInfo, System.Threading.CancellationToken cancellationToken, System.Uri serverUri)
         {
             HttpResponseMessage response;
             // A file URI skips the network entirely, so productInfo and the cancellation token are

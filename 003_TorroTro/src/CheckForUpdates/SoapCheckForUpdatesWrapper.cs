@@ -38,7 +38,7 @@ namespace TorroTro.CheckForUpdates
             var soapResponseParser = new SoapResponseParser();
             // The null-conditional reads only shield this call; a null productInfo has already
             // thrown while the envelope was built.
-            return await soapResponseParser.ParseUpdateResponseMessage(httpResponseMessage, productInfo?.Product, productInfo?.CurrentVersion);
+            return await soapResponseParser.ParseUpdateResponseMessageAsync(httpResponseMessage, productInfo?.Product, productInfo?.CurrentVersion);
         }
         internal XElement BuildSoapEnvelope(ProductInfo productInfo)
         {

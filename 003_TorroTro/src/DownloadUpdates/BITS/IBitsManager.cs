@@ -9,6 +9,11 @@ namespace TorroTro.DownloadUpdates.BITS
     internal interface IBitsManager : IBackgroundCopyCallback2
 	{
 		/// <summary>
+		/// Raised for every download state change, errors included.
+		/// </summary>
+		event System.EventHandler<DownloadStateArgs> DownloadStateChanged;
+
+		/// <summary>
 		/// Always adds a new job to BITS.
 		/// </summary>
 		/// <param name="settings">Settings to be used in the download.</param>

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace CloudServer
+{
+    /// <summary>
+    /// The update service, answered from updates.json in the data folder: a list of
+    /// { "product", "nextVersion", "file" (served from the data folder) or "downloadLink",
+    /// "infoLink", and optionally "fileHashCode" (else the file's hash is computed) }.
+    /// </summary>
+    public partial class Server
+    {
+        void AddUpdateRoutes()
+        {
+            _routes["POST /api/checkforupdates"] = CheckForUpdatesRest;
+        }
+
+        /// <summary>
+        /// The newest entry for the product that is newer than the given version; null when the
+        /// product is up to date. Throws KeyNotFoundException for a product the list lacks.
+        /// </summary>
+        JObject FindUpdate(string product, string version)
+        {
+            var entries = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "updates.json")))
+                .OfType<JObject>()
+                .Where(e => string.Equals((string)e["product"], product, StringComparison.OrdinalIgnoreCase))
+                .ToList();
+            if (entries.Count == 0)
+            {
+                throw new System.Collections.Generic.KeyNotFoundException("Unknown product " + product + ".");
+            }
+            var current = Version.Parse(version);
+            return entries.Where(e => Version.Parse((string)e["nextVersion"]) > current)
+                .OrderByDescending(e => Version.Parse((string)e["nextVersion"]))
+                .FirstOrDefault();
+        }
+
+        string DownloadLink(JObject entry) => (string)entry["downloadLink"] ?? BaseUrl + "files/" + Uri.EscapeDataString((string)entry["file"]);
+
+        /// <summary>The entry's hash, or the uppercase hex hash of its file in the data folder.</summary>
+        string FileHash(JObject entry, HashAlgorithm algorithm)
+        {
+            if (entry["fileHashCode"] != null)
+            {
+                return (string)entry["fileHashCode"];
+            }
+            using (algorithm)
+            using (var file = File.OpenRead(Path.Combine(DataFolder, (string)entry["file"])))
+            {
+                return BitConverter.ToString(algorithm.ComputeHash(file)).Replace("-", "");
+            }
+        }
+
+        void CheckForUpdatesRest(HttpListenerContext context)
+        {
+            var request = JObject.Parse(ReadBody(context.Request));
+            JObject update;
+            try
+            {
+                update = FindUpdate((string)request["ProductName"], (string)request["ProductVersion"]);
+            }
+            catch (System.Collections.Generic.KeyNotFoundException e)
+            {
+                Send(context.Response, 404, "text/plain", e.Message);
+                return;
+            }
+            var answer = update == null ? new JObject() : new JObject
+            {
+                ["NextVersion"] = update["nextVersion"],
+                ["DownloadLink"] = DownloadLink(update),
+                ["InfoLink"] = update["infoLink"],
+                ["FileHashCode"] = FileHash(update, SHA256.Create()),
+            };
+            Send(context.Response, 200, "application/json", answer.ToString(Formatting.None));
+        }
+    }
+}
