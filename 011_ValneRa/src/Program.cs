@@ -212,7 +212,7 @@ namespace ValneRa
                         productUpdateModel.CurrentStatus = StatusValue.Default;
                         productUpdateModel.SaveToSettingsFile();
                     }
-                    return true;
+                    return false;
 
 				default:
 					var allAvailableVersions = SettingFileHelper.GetAllCurrentVersionsInstalledOfProduct(args[0]);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Xml.Linq;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -18,6 +19,7 @@ namespace CloudServer
         void AddUpdateRoutes()
         {
             _routes["POST /api/checkforupdates"] = CheckForUpdatesRest;
+            _routes["POST /update_deploy/Updates.asmx"] = CheckForUpdatesSoap;
         }
 
         /// <summary>
@@ -77,6 +79,39 @@ namespace CloudServer
                 ["FileHashCode"] = FileHash(update, SHA256.Create()),
             };
             Send(context.Response, 200, "application/json", answer.ToString(Formatting.None));
+        }
+    
+        static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
+        static readonly XNamespace TorroTro = "http://localhost/TorroTro";
+
+        /// <summary>
+        /// The SOAP 1.1 web service (operation CheckForUpdates, namespace http://localhost/TorroTro):
+        /// the hash is the file's SHA-1; no update gives an empty result, an unknown product a fault.
+        /// </summary>
+        void CheckForUpdatesSoap(HttpListenerContext context)
+        {
+            var call = XDocument.Parse(ReadBody(context.Request)).Descendants(TorroTro + "CheckForUpdates").Single();
+            XElement result;
+            try
+            {
+                var update = FindUpdate((string)call.Element(TorroTro + "product"), (string)call.Element(TorroTro + "currentVersion"));
+                result = new XElement(TorroTro + "CheckForUpdatesResult", update == null ? null : new object[]
+                {
+                    new XElement(TorroTro + "DownloadLink", DownloadLink(update)),
+                    new XElement(TorroTro + "InfoLink", (string)update["infoLink"]),
+                    new XElement(TorroTro + "FileHashCode", FileHash(update, SHA1.Create())),
+                    new XElement(TorroTro + "NextVersion", (string)update["nextVersion"]),
+                });
+            }
+            catch (System.Collections.Generic.KeyNotFoundException e)
+            {
+                var fault = new XElement(Soap + "Fault", new XElement("faultcode", "soap:Server"), new XElement("faultstring", e.Message));
+                Send(context.Response, 500, "text/xml", new XDocument(new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", Soap), new XElement(Soap + "Body", fault))).ToString());
+                return;
+            }
+            var answer = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", Soap),
+                new XElement(Soap + "Body", new XElement(TorroTro + "CheckForUpdatesResponse", result)));
+            Send(context.Response, 200, "text/xml", new XDocument(answer).ToString());
         }
     }
 }

@@ -74,10 +74,12 @@ namespace ValneRa.StateClasses
                 "InstallState: DoWork: product running? {0} ",
                 this.ProductSetting.IsProductRunning() ? "yes" : "no"));
 
-            // if there is no url, we cannot download. return out.
+            // if there is no url, we cannot install (a "marketing message" answer). The message
+            // ends the state loop and keeps the offer ready to install.
             if (this.ProductUpdate.DownloadUrl == null)
             {
                 Logging.Error("DoWork() Product.DownloadUrl = null");
+                this.UpdateSettingsFile(StatusValue.ReadyInstallFalse, "Ready To Install");
                 return;
             }
 

@@ -126,7 +126,7 @@ namespace ValneRa.StateClasses
         protected abstract void DoWork();
 
         [System.ComponentModel.Localizable(false)]
-        protected void UpdateSettingsFile(StatusValue status, string message)
+        protected void UpdateSettingsFile(StatusValue status, string message = null)
         {
             // A null or empty message keeps the stored one. The state loop stops only once Message
             // is non-empty.

@@ -56,8 +56,7 @@ namespace ValneRa.WindowsNotificationArea
 				_windowsNotificationIcon.Dispose();
 
 			_windowsNotificationIcon = new NotifyIcon();
-		    var iconLocation = Assembly.GetExecutingAssembly().Location;
-            iconLocation = iconLocation.Remove(iconLocation.LastIndexOf('\\'));
+		    var iconLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		    _windowsNotificationIcon.Icon = new Icon(Path.Combine(iconLocation, "TSCIcon.ico"));
 
 

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using ObsaDex.Tests.Common;
+using ObsaDex.Tests.TorroTro;
+using Xunit;
+
+namespace ObsaDex.Tests.ValneRa
+{
+    /// <summary>
+    /// Runs the built updater (RennoRex.exe) under Mono against the CloudServer stand-in, which its
+    /// config is pointed at.
+    /// </summary>
+    public class UpdaterProgramTests : IDisposable
+    {
+        readonly string data = MonoRun.NewTempDir();
+        readonly string served = MonoRun.NewTempDir();
+        readonly CloudServer.Server server;
+
+        public UpdaterProgramTests()
+        {
+            server = new CloudServer.Server(UpdaterTests.FreePort(), served);
+            server.Start();
+            File.WriteAllText(Path.Combine(MonoRun.BinDir, "RennoRex.exe.config"),
+                "<configuration><appSettings><add key=\"UpdateServer\" value=\"RennoRex!ValneRa.Server.ObsaDexWebService\" />" +
+                $"<add key=\"torrotro_webservice\" value=\"{server.BaseUrl}update_deploy/Updates.asmx\" /></appSettings></configuration>");
+            File.Copy(Path.Combine(MonoRun.BinDir, "msiexec.exe"), Path.Combine(served, "DemoSetup.exe"));
+        }
+
+        public void Dispose() => server.Stop();
+
+        void Offer(string nextVersion, string hash = null) =>
+            File.WriteAllText(Path.Combine(served, "updates.json"),
+                $"[{{\"product\":\"Demo\",\"nextVersion\":\"{nextVersion}\",\"file\":\"DemoSetup.exe\"{(hash == null ? "" : $",\"fileHashCode\":\"{hash}\"")}}}]");
+
+        (int ExitCode, string Output) Updater(string args) => MonoRun.Run("RennoRex.exe", args, new Dictionary<string, string>
+        {
+            ["XDG_DATA_HOME"] = data,
+            ["MONO_IOMAP"] = "all",
+        });
+
+        XElement Product(string name) => XDocument.Load(Path.Combine(data, "ObsaDex", "Updater", "UpdaterSettings.xml"))
+            .Root.Elements("Product").SingleOrDefault(p => (string)p.Attribute("Name") == name);
+
+        [Fact]
+        public void AddAndRemoveWriteAndRemoveTheSettings()
+        {
+            Updater("add Demo 1.0.0");
+            Assert.NotNull(Product("Demo"));
+            Assert.NotNull(Product("ObsaDex Updater"));
+            Assert.True(Directory.Exists(Path.Combine(data, "ObsaDex", "Updater", "Installers")));
+
+            Updater("remove Demo 1.0.0");
+            Assert.Null(Product("Demo"));
+            Assert.Null(Product("ObsaDex Updater"));
+        }
+
+        [Fact]
+        public void CheckForNewVersionAnswersThroughTheExitCode()
+        {
+            Updater("add Demo 1.0.0");
+            Offer("1.1.0");
+            Assert.Equal(1, Updater("checkfornewversion Demo 1.0.0").ExitCode);
+            Assert.Equal(0, Updater("checkfornewversion Demo 1.1.0").ExitCode);
+        }
+
+        [Fact]
+        public void ForcedCycleInstallsAndAWrongHashFailsVerification()
+        {
+            Updater("add Demo 1.0.0");
+            Offer("1.1.0");
+            var run = Updater("Demo 1.0.0 install");
+            Assert.Contains("msiexec SOLVOFEN_INSTALLEDVIAUPDATER=1 /q /norestart", run.Output);
+            Assert.Equal("Installed", (string)Product("Demo").Element("Message"));
+            Assert.Equal("1.1.0", (string)Product("Demo").Element("NextVersion"));
+
+            Updater("reseterrors Demo 1.0.0");
+            Offer("1.1.0", "00FF");
+            Assert.DoesNotContain("msiexec", Updater("Demo 1.0.0 install").Output);
+            Assert.Equal("VerificationFailed", (string)Product("Demo").Element("CurrentStatus"));
+        }
+
+        [Fact]
+        public void ResetErrorsClearsTheStatusAndRunsNothingElse()
+        {
+            Updater("add Demo 1.0.0");
+            Offer("1.1.0", "00FF");
+            Updater("Demo 1.0.0 install");
+            Assert.NotEmpty((string)Product("Demo").Element("Message"));
+            var log = Path.Combine(data, "ObsaDex", "Updater", "Updater.log");
+            File.Delete(log);
+
+            Updater("reseterrors Demo 1.0.0");
+            Assert.Equal("", (string)Product("Demo").Element("Message"));
+            Assert.Equal("Check", (string)Product("Demo").Element("CurrentStatus"));
+            Assert.DoesNotContain("IterateThroughTheStates", File.ReadAllText(log));
+        }
+    }
+}
