@@ -1,0 +1,19 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Data;
+
+namespace WPFCommonControls.Converters
+{
+    /// <summary>
+    /// True when every bound value is true.
+    /// </summary>
+    public class BoolAndConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) =>
+            values.All(value => value is bool b && b);
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture) =>
+            throw new NotSupportedException();
+    }
+}
