@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace ObsaDex.CloudServices.OAuthAccessTokenProvider
 {
     /// <summary>
@@ -5,5 +7,21 @@ namespace ObsaDex.CloudServices.OAuthAccessTokenProvider
     /// </summary>
     public interface IOauth2AccessTokenProvider
     {
+        Task<AuthorizationHeaders> GetAuthorizationHeadersAsync();
+    }
+
+    /// <summary>
+    /// The headers a call carries: the access token as a bearer authorization.
+    /// </summary>
+    public class AuthorizationHeaders
+    {
+        public AuthorizationHeaders(ObsaDexAccessToken accessToken)
+        {
+            AccessToken = accessToken;
+        }
+
+        public ObsaDexAccessToken AccessToken { get; }
+
+        public string Authorization => OAuthConstants.HeaderNames.Bearer + " " + AccessToken.AccessToken;
     }
 }

@@ -12,6 +12,7 @@ namespace Examples
         {
             ["mobileconnect"] = MobileConnectExample.Run,
             ["torrotro"] = TorroTroExample.Run,
+            ["identity"] = IdentityExample.Run,
         };
 
         static int Main(string[] args)

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -14,6 +15,8 @@ namespace CloudServer
     {
         readonly HttpListener _listener = new HttpListener();
         readonly Dictionary<string, Action<HttpListenerContext>> _routes = new Dictionary<string, Action<HttpListenerContext>>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>Routes whose path goes on with parameters: "METHOD /path/" prefixes.</summary>
+        readonly Dictionary<string, Action<HttpListenerContext>> _prefixRoutes = new Dictionary<string, Action<HttpListenerContext>>(StringComparer.OrdinalIgnoreCase);
 
         public Server(int port, string dataFolder)
         {
@@ -21,6 +24,7 @@ namespace CloudServer
             DataFolder = Path.GetFullPath(dataFolder);
             _listener.Prefixes.Add(BaseUrl);
             AddUpdateRoutes();
+            AddSignInRoutes();
         }
 
         public string BaseUrl { get; }
@@ -57,7 +61,9 @@ namespace CloudServer
             try
             {
                 Console.WriteLine($"{request.HttpMethod} {request.Url.PathAndQuery}");
-                if (_routes.TryGetValue(request.HttpMethod + " " + request.Url.AbsolutePath, out var route))
+                var key = request.HttpMethod + " " + request.Url.AbsolutePath;
+                var prefixRoute = _prefixRoutes.FirstOrDefault(p => key.StartsWith(p.Key, StringComparison.OrdinalIgnoreCase)).Value;
+                if (_routes.TryGetValue(key, out var route) || (route = prefixRoute) != null)
                 {
                     route(context);
                 }
