@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using ObsaDex.DependencyInjection.Dependency;
+using static ObsaDex.DependencyInjection.Dependency;
 using System.Windows;
 using System.Windows.Data;
 

@@ -4,6 +4,7 @@ using Unity;
 using Unity.Lifetime;
 using Unity.Registration;
 using Unity.Resolution;
+using Unity.Injection;
 
 namespace SnagitCommonDotNet.Utilities
 {
@@ -19,12 +20,12 @@ namespace SnagitCommonDotNet.Utilities
             return (container as SnagitDependencyContainerAdapter)?.UnityContainer;
         }
 
-        public static IUnityContainer RegisterType<TFrom, TTo>(this IDependencyContainer container, LifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom
+        public static IUnityContainer RegisterType<TFrom, TTo>(this IDependencyContainer container, ITypeLifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom
         {
             return container is SnagitDependencyContainerAdapter q ? q.UnityContainer.RegisterType<TFrom, TTo>(lifetimeManager, injectionMembers) : null;
         }
 
-        public static IUnityContainer RegisterType<T>(this IDependencyContainer container, LifetimeManager lifetimeManager = null, params InjectionMember[] injectionMembers)
+        public static IUnityContainer RegisterType<T>(this IDependencyContainer container, ITypeLifetimeManager lifetimeManager = null, params InjectionMember[] injectionMembers)
         {
             // A null lifetime becomes transient, which gives a new instance on every resolve.
             lifetimeManager = lifetimeManager ?? new TransientLifetimeManager();
@@ -34,7 +35,7 @@ namespace SnagitCommonDotNet.Utilities
             return result;
         }
 
-        public static IUnityContainer RegisterType(this IDependencyContainer container, Type from, Type to, LifetimeManager lifetimeManager = null, params InjectionMember[] injectionMembers)
+        public static IUnityContainer RegisterType(this IDependencyContainer container, Type from, Type to, ITypeLifetimeManager lifetimeManager = null, params InjectionMember[] injectionMembers)
         {
             // Unlike the generic overload, this passes a null lifetimeManager on to Unity as it
             // is.

@@ -28,6 +28,11 @@ namespace SnagitCommonDotNet.Utilities
         bool IsCaptureActive();
 
         /// <summary>
+        /// Whether this is a beta build; betas do not update their outputs.
+        /// </summary>
+        bool IsBetaActive();
+
+        /// <summary>
         /// Indicates whether we should ask the user to register.
         /// </summary>
         /// <param name="allowDialogForMultiUserKeys">the allow dialog for multi user keys</param>

@@ -117,7 +117,12 @@ namespace SnagitCommonDotNet.Utilities
         /// <summary>
         /// Used to let the process that is currently recording a stepcapture that a new one was created. This will terminate the one currently in process.
         /// </summary>
-        ipcNewStepCapture = 13
+        ipcNewStepCapture = 13,
+
+        /// <summary>
+        /// Asks the other app to start a CoachMark onboard workflow.
+        /// </summary>
+        ipcStartCoachMarkWorkflow = 14
     }
 
     /// <summary>

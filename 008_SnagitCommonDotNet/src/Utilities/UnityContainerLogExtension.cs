@@ -1,5 +1,5 @@
 using Unity.Builder;
-using Unity.Builder.Strategy;
+using Unity.Strategies;
 using Unity.Extension;
 
 namespace SnagitCommonDotNet.Utilities
@@ -47,12 +47,12 @@ namespace SnagitCommonDotNet.Utilities
                 _logger = logger;
             }
 
-            public override void PreBuildUp(IBuilderContext context)
+            public override void PreBuildUp(ref BuilderContext context)
             {
-                // BuildKey is the type after mapping, and OriginalBuildKey is the type that was
+                // Type is the type after mapping, and RegistrationType is the type that was
                 // requested. Resolving an interface mapped to a class logs the class "for" the
                 // interface. _logger must not be null.
-                _logger.Log($"Resolving {context.BuildKey.Type} for {context.OriginalBuildKey.Type}");
+                _logger.Log($"Resolving {context.Type} for {context.RegistrationType}");
             }
         }
     }

@@ -52,10 +52,10 @@ namespace SnagitCommonDotNet.IUE.Coachmarks
             var processType = process == SnagitProcess.Editor;
             switch (walkthroughMode)
             {
-                case OnboardingEnum.None: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartNoneWelcomeEditor : TrackerEvent.OnboardingStartNoneWelcomeCapture); break;
-                case OnboardingEnum.QuickVideo: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartQVWelcomeEditor : TrackerEvent.OnboardingStartQVWelcomeCapture); break;
-                case OnboardingEnum.EnhancedScreenshots: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartESWelcomeEditor : TrackerEvent.OnboardingStartESWelcomeCapture); break;
-                case OnboardingEnum.VisualDocs: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartVDWelcomeEditor : TrackerEvent.OnboardingStartVDWelcomeCapture); break;
+                case OnboardingEnum.None: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingNoThanksWelcomeEdit : TrackerEvent.OnboardingNoThanksWelcomeCap); break;
+                case OnboardingEnum.QuickVideo: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartQVWelcomeEdit : TrackerEvent.OnboardingStartQVWelcomeCap); break;
+                case OnboardingEnum.EnhancedScreenshots: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartESWelcomeEdit : TrackerEvent.OnboardingStartESWelcomeCap); break;
+                case OnboardingEnum.VisualDocs: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartVDWelcomeEdit : TrackerEvent.OnboardingStartVDWelcomeCap); break;
                 default: throw new ArgumentOutOfRangeException(nameof(walkthroughMode), walkthroughMode, null);
             }
         }

@@ -350,7 +350,7 @@ namespace SnagitCommonDotNet.Outputs.Installer
                 var output = outputs.First();
                 var outputIcon = _outputUtils.GetIconForOutput(output);
 
-                var dialog = new OutputInstalledDialog(output, outputIcon);
+                var dialog = new OutputInstalledDialog(output, outputIcon, false);
 
                 dialog.ShowDialog(_parentWindowWrapper.Handle);
             });

@@ -17,12 +17,13 @@ namespace SnagitCommonDotNet.Outputs.Resolver
 
         private readonly IAppContextProvider _appContextProvider;
 
-        public ThreadSafeFeatureProvider(IPluginContext pluginContext, ISignInContext<OAuthAuthenticationInfo> signInContext, IProtocolContext protocolContext)
+        public ThreadSafeFeatureProvider(IPluginContext pluginContext, ISignInContext<OAuthAuthenticationInfo> signInContext, IProtocolContext protocolContext, IClientInfoContext clientInfoContext)
         {
             var appContextProvider = new AppContextProvider();
             appContextProvider.Add(pluginContext);
             appContextProvider.Add(signInContext);
             appContextProvider.Add(protocolContext);
+            appContextProvider.Add(clientInfoContext);
             _appContextProvider = appContextProvider;
         }
 

@@ -10,7 +10,8 @@ namespace SnagitCommonDotNet.Outputs.Updater
         None,
         Available,
         InProgress,
-        PendingRestart
+        PendingRestart,
+        NotAvailable
     }
     
     public interface IOutputUpdateInfo

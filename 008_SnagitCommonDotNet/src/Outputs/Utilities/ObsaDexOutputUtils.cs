@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
 using SnagitCommonDotNet.Outputs.Resolver;
 using SnagitCommonDotNet.Utilities;
-using ObsaDex.DependencyInjection.Dependency;
+using static ObsaDex.DependencyInjection.Dependency;
 using ObsaDex.ExtensibilityFramework.Plugins.Output;
 
 namespace SnagitCommonDotNet.Outputs.Utilities

@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 using SnagitCommonDotNet.Redirect;
-using ObsaDex.DependencyInjection.Dependency;
+using static ObsaDex.DependencyInjection.Dependency;
 using System;
 using System.IO;
 

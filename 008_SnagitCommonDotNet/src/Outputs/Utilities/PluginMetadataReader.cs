@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Mono.Cecil;
-using ObsaDex.DependencyInjection.Dependency;
+using static ObsaDex.DependencyInjection.Dependency;
 using ObsaDex.ExtensibilityFramework;
 using ObsaDex.ExtensibilityFramework.Plugins;
 

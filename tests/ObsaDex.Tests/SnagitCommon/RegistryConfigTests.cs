@@ -1,0 +1,62 @@
+using System.IO;
+using ObsaDex.Tests.Common;
+using SnagitCommonDotNet.Registry;
+using SnagitCommonDotNet.Utilities.Wrappers;
+using Xunit;
+
+namespace ObsaDex.Tests.SnagitCommon
+{
+    public class RegistryConfigTests
+    {
+        [Fact]
+        public void ItemsReadTheirDefaultsUntilStoredAndAgainAfterDelete()
+        {
+            var config = new RegistryConfig();
+            config.Delete(RegistryKeyPath.SnagitVersion);
+            try
+            {
+                Assert.True(config.GetValue(BoolItem.AllowIdentity));
+                Assert.Equal("", config.GetValue(StringItem.UserSettingsPath));
+                Assert.False(config.KeyExists(RegistryKeyPath.SnagitVersion, RegistryKeyRoot.HKCU));
+
+                config.SetValue(BoolItem.DefaultOutputsInstalled, true);
+                config.SetValue(StringItem.UserSettingsPath, @"D:\Settings");
+                Assert.True(config.GetValue(BoolItem.DefaultOutputsInstalled));
+                Assert.Equal(@"D:\Settings", config.GetValue(StringItem.UserSettingsPath));
+                Assert.True(config.KeyExists(RegistryKeyPath.SnagitVersion, RegistryKeyRoot.HKCU));
+
+                var exported = Path.Combine(MonoRun.NewTempDir(), "settings.reg");
+                Assert.True(config.Export(RegistryKeyPath.SnagitVersion, exported));
+                var text = File.ReadAllText(exported);
+                Assert.Contains("\"DefaultOutputsInstalled\"=dword:00000001", text);
+                Assert.Contains("\"UserSettingsPath\"=\"D:\\\\Settings\"", text);
+            }
+            finally
+            {
+                config.Delete(RegistryKeyPath.SnagitVersion);
+            }
+            Assert.False(config.GetValue(BoolItem.DefaultOutputsInstalled));
+            Assert.False(config.Export(RegistryKeyPath.SnagitVersion, Path.Combine(MonoRun.NewTempDir(), "none.reg")));
+        }
+
+        [Fact]
+        public void DirectoryWrapperReportsWhatItCouldDo()
+        {
+            var root = MonoRun.NewTempDir();
+            var directory = new DirectoryWrapper();
+            var source = Path.Combine(root, "a", "b");
+            Assert.True(directory.CreateDirectoryIfItDoesntExist(source));
+            File.WriteAllText(Path.Combine(source, "x.dll"), "");
+            Assert.Single(directory.GetFiles(Path.Combine(root, "a"), "*.dll", SearchOption.AllDirectories));
+            Assert.Empty(directory.GetFiles(Path.Combine(root, "missing"), "*.dll", SearchOption.AllDirectories));
+
+            Assert.True(directory.Move(source, Path.Combine(root, "c")));
+            Assert.False(directory.Move(Path.Combine(root, "c"), Path.Combine(root, "a")));
+            Assert.Equal(new[] { Path.Combine(root, "a"), Path.Combine(root, "c") }, System.Linq.Enumerable.OrderBy(directory.GetDirectories(root), d => d));
+
+            Assert.True(directory.DeleteIfExists(Path.Combine(root, "c")));
+            Assert.False(directory.Exists(Path.Combine(root, "c")));
+            Assert.True(directory.DeleteIfExists(Path.Combine(root, "c")));
+        }
+    }
+}
