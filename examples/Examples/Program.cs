@@ -13,6 +13,7 @@ namespace Examples
             ["mobileconnect"] = MobileConnectExample.Run,
             ["torrotro"] = TorroTroExample.Run,
             ["identity"] = IdentityExample.Run,
+            ["common"] = CommonExample.Run,
         };
 
         static int Main(string[] args)

@@ -48,7 +48,7 @@ namespace SnagitCommonDotNet.Utilities
     /// </summary>
     public class SnagitPaths : ISnagitPaths
     {
-        public string UserSettingsDirectory => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ObsaDex", "Snagit");
+        public virtual string UserSettingsDirectory => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ObsaDex", "Snagit");
         public string OutputInstallRootDirectory => Path.Combine(UserSettingsDirectory, "Outputs");
         public string OutputInstallDirectory => Path.Combine(OutputInstallRootDirectory, ObsaDex.ExtensibilityFramework.Plugins.CurrentVersion.ArchitectureVersion);
         public string DefaultOutputsDirectory => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DefaultOutputs");
