@@ -20,6 +20,8 @@ namespace CloudServer
         {
             _routes["POST /api/checkforupdates"] = CheckForUpdatesRest;
             _routes["POST /update_deploy/Updates.asmx"] = CheckForUpdatesSoap;
+            // The output (plug-in) update manifest; its packages are served from /files/.
+            _routes["GET /outputs/manifest.xml"] = context => SendFile(context.Response, Path.Combine(DataFolder, "OutputManifest.xml"));
         }
 
         /// <summary>

@@ -38,5 +38,8 @@ namespace SnagitCommonDotNet.Outputs.Dialogs
                 RestartLaterOkButton.IsCancel = true;
             }
         }
+
+        /// <summary>Restart now answers true, which asks the installer to restart the product.</summary>
+        private void RestartNowButton_Click(object sender, System.Windows.RoutedEventArgs e) => DialogResult = true;
     }
 }

@@ -58,7 +58,7 @@ namespace SnagitCommonDotNet.Outputs.Installer
 
         public void InstallOutput(string packageFilePath, bool showUI)
         {
-            if (Path.GetExtension(packageFilePath) == PackageExtension)
+            if (string.Equals(Path.GetExtension(packageFilePath), PackageExtension, StringComparison.OrdinalIgnoreCase))
             {
                 QueueOutputInstallation(packageFilePath, false, showUI);
             }
@@ -343,11 +343,11 @@ namespace SnagitCommonDotNet.Outputs.Installer
         {
             if (args == null) { return; }
 
-            var outputs = args.Modules.OfType<ObsaDexOutput>().ToList();
+            var output = args.Modules.OfType<ObsaDexOutput>().FirstOrDefault();
+            if (output == null) { return; }
 
             UtilityMethods.CallOnUIThread(() =>
             {
-                var output = outputs.First();
                 var outputIcon = _outputUtils.GetIconForOutput(output);
 
                 var dialog = new OutputInstalledDialog(output, outputIcon, false);

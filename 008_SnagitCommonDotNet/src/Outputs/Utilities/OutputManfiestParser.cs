@@ -27,7 +27,7 @@ namespace SnagitCommonDotNet.Outputs.Utilities
         public IEnumerable<OutputManifestEntry> GetManifestEntries()
         {
             var entries = new List<OutputManifestEntry>();
-            foreach (XmlNode node in _manifestXml.FirstChild.ChildNodes)
+            foreach (XmlNode node in _manifestXml.DocumentElement.ChildNodes)
             {
                 try
                 {
