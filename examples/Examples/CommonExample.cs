@@ -27,7 +27,7 @@ namespace Examples
             Console.WriteLine("Tour events: " + string.Join(", ", tracker.Events));
 
             var folder = Path.Combine(Path.GetTempPath(), "common-example-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
+            System.IO.Directory.CreateDirectory(folder);
             var history = new ShareHistoryVm(folder);
             history.ShareEvents.Add(new ShareEvent { EventTime = DateTime.Now.AddDays(-1), DocumentTitle = "Bug report", DestinationName = "Slack", Link = "https://example.com/1" });
             history.ShareEvents.Add(new ShareEvent { EventTime = DateTime.Now.AddDays(-3), DocumentTitle = "Architecture", DestinationName = "Box", Link = "https://example.com/2" });

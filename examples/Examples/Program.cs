@@ -14,6 +14,7 @@ namespace Examples
             ["torrotro"] = TorroTroExample.Run,
             ["identity"] = IdentityExample.Run,
             ["common"] = CommonExample.Run,
+            ["library"] = LibraryExample.Run,
         };
 
         static int Main(string[] args)

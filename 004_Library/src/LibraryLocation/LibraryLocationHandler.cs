@@ -38,7 +38,7 @@ namespace Library.LibraryLocation
          {
             currentLocation = System.IO.Path.GetFullPath(currentLocation);
          }
-         _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.MissingLibraryDialogDisplayed);
+         _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LibraryMissingLocationPrompt);
          // Loops until the user cancels, which returns an empty string, or picks a folder that can
          // be created and written to.
          while (true)
@@ -76,7 +76,7 @@ namespace Library.LibraryLocation
 
                return currentLocation;
             }
-            _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LocationSelectDialogDisplayed);
+            _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LibraryNormalLocationPrompt);
          }
 
          // Cancelling returns an empty string. A location that can't be written shows an error and
@@ -99,7 +99,7 @@ namespace Library.LibraryLocation
 
                   if (promptType == LibraryLocationPromptType.ChangingLocation)
                   {
-                     _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.CustomLibraryLocationCanceled);
+                     _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LibraryChangedLocation);
                   }
                }
 
@@ -148,12 +148,12 @@ namespace Library.LibraryLocation
          }
 
          // The registry flag makes sure the previous location is tracked only once per machine.
-         if (!_registryConfig.GetValue(BoolItem.TrackedPreviousLibraryLocation))
+         if (!_registryConfig.GetValue(BoolItem.DeployedLibraryFolderCreated))
          {
             CreateLibraryFolder(libraryFolderPath);
             TrackLocationSelection(locationType, libraryFolderPath);
-            _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.PreviousLibraryLocation);
-            _registryConfig.SetValue(BoolItem.TrackedPreviousLibraryLocation, true);
+            _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LibraryDeployedLocation);
+            _registryConfig.SetValue(BoolItem.DeployedLibraryFolderCreated, true);
          }
 
          return libraryFolderPath;
@@ -174,15 +174,15 @@ namespace Library.LibraryLocation
       {
          // Location types not listed here map to 0, and no selection event is sent for them.
          var trackerEvent =
-            locationType == LocationType.Default ? TrackerEvent.LocalLibraryLocationSelected :
-            locationType == LocationType.Custom ? TrackerEvent.DirectPathLocationSelected :
-            locationType == LocationType.Box ? TrackerEvent.BoxLocationSelected :
-            locationType == LocationType.DropboxBusiness ? TrackerEvent.DropboxBusinessLocationSelected :
-            locationType == LocationType.DropboxPersonal ? TrackerEvent.DropboxPersonalLocationSelected :
-            locationType == LocationType.GoogleDrive ? TrackerEvent.GoogleDriveLocationSelected :
-            locationType == LocationType.ICloud ? TrackerEvent.iCloudLocationSelected :
-            locationType == LocationType.OneDriveBusiness ? TrackerEvent.OneDriveBusinessLocationSelected :
-            locationType == LocationType.OneDrivePersonal ? TrackerEvent.OneDrivePersonalLocationSelected : 0;
+            locationType == LocationType.Default ? TrackerEvent.LibraryChoseDefaultLocation :
+            locationType == LocationType.Custom ? TrackerEvent.LibraryChoseCustomLocation :
+            locationType == LocationType.Box ? TrackerEvent.LibraryChoseBox :
+            locationType == LocationType.DropboxBusiness ? TrackerEvent.LibraryChoseDropboxBusiness :
+            locationType == LocationType.DropboxPersonal ? TrackerEvent.LibraryChoseDropboxPersonal :
+            locationType == LocationType.GoogleDrive ? TrackerEvent.LibraryChoseGoogleDrive :
+            locationType == LocationType.ICloud ? TrackerEvent.LibraryChoseiCloud :
+            locationType == LocationType.OneDriveBusiness ? TrackerEvent.LibraryChoseOneDriveBusiness :
+            locationType == LocationType.OneDrivePersonal ? TrackerEvent.LibraryChoseOneDrivePersonal : 0;
 
          if (trackerEvent != 0)
          {
@@ -193,12 +193,12 @@ namespace Library.LibraryLocation
          // network path.
          if (locationType == LocationType.Default && locationDir.StartsWith(_environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)))
          {
-            _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LocalAppData);
+            _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LibraryChoseLocalAppDataLocation);
             return;
          }
          if (locationType == LocationType.Custom && Directory.PathIsNetworkPath(locationDir))
          {
-            _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LocalNetwork);
+            _trackerbird.TrackEventUnderGroup(TrackerGroup.Library, TrackerEvent.LibraryChoseCustomNetworkLocation);
          }
       }
 
@@ -343,7 +343,7 @@ namespace Library.LibraryLocation
       private bool MovingLibraryIsDisabled()
       {
          // Either setting alone is enough to disable moving.
-         return _registryConfig.GetValue(BoolItem.AllowCustomerCapture) || _registryConfig.GetValue(BoolItem.AllowCustomerLocateLibrary);
+         return _registryConfig.GetValue(BoolItem.DataStoreNoMoveHKLM) || _registryConfig.GetValue(BoolItem.DataStoreNoMoveHKCU);
       }
 
       // Return true if prompting for the library location is disabled

@@ -13,6 +13,6 @@ namespace Library.UI
         public override ISearchCriteria SearchCriteria => new TagSearchCriteria(Prefix, Name);
         public override string ID => $"Application:{Name}";
 
-        public override TrackerEvent TrackerEventID => TrackerEvent.SnagItLibraryApplicationFilter;
+        public override TrackerEvent TrackerEventID => TrackerEvent.LibraryFilterApplication;
     }
 }

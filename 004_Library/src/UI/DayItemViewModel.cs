@@ -51,6 +51,6 @@ namespace Library.UI
             return base.CompareTo(other);
         }
 
-        public override TrackerEvent TrackerEventID => TrackerEvent.SnagItLibraryDateFilter;
+        public override TrackerEvent TrackerEventID => TrackerEvent.LibraryFilterDay;
     }
 }

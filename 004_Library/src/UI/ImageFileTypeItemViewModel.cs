@@ -10,6 +10,6 @@ namespace Library.UI
         /// </summary>
         public override ISearchCriteria SearchCriteria => new MediaTypeSearchCriteria(new[] { FileType.SNAGX });
         public override string ID => "ImageFileType";
-        public override TrackerEvent TrackerEventID => TrackerEvent.SnagItLibraryImageFilter;
+        public override TrackerEvent TrackerEventID => TrackerEvent.LibraryFilterImages;
     }
 }

@@ -557,16 +557,19 @@ namespace Library.UI
 
         }
 
+        /// <summary>
+        /// Categories sort by name; derived categories with an order of their own override this.
+        /// </summary>
         public virtual int CompareTo(Object other)
         {
-            return CompareTo(other);
+            return string.Compare(Name, (other as CategoryItemViewModel)?.Name, StringComparison.CurrentCulture);
         }
 
         public virtual SnagitCommonDotNet.Trackerbird.TrackerEvent TrackerEventID
         {
             get
             {
-                return SnagitCommonDotNet.Trackerbird.TrackerEvent.Invalid;
+                return SnagitCommonDotNet.Trackerbird.TrackerEvent.Undefined;
             }
         }
     }

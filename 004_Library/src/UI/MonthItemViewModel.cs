@@ -36,6 +36,6 @@ namespace Library.UI
             return base.CompareTo(other);
         }
 
-        public override TrackerEvent TrackerEventID => TrackerEvent.SnagItLibraryMonthFilter;
+        public override TrackerEvent TrackerEventID => TrackerEvent.LibraryFilterMonth;
     }
 }

@@ -99,7 +99,7 @@ namespace Library.UI
         {
             get
             {
-                return SnagitCommonDotNet.Trackerbird.TrackerEvent.CategoryTagsSelect;
+                return SnagitCommonDotNet.Trackerbird.TrackerEvent.LibraryFilterTag;
             }
         }
     }
@@ -168,7 +168,7 @@ namespace Library.UI
         {
             get
             {
-                return SnagitCommonDotNet.Trackerbird.TrackerEvent.CategoryWebSitesSelect;
+                return SnagitCommonDotNet.Trackerbird.TrackerEvent.LibraryFilterWebsite;
             }
         }
     }

@@ -10,6 +10,6 @@ namespace Library.UI
         /// </summary>
         public override ISearchCriteria SearchCriteria => new MediaTypeSearchCriteria(FileType.MP4);
         public override string ID => "VideoFileType";
-        public override TrackerEvent TrackerEventID => TrackerEvent.SnagItLibraryVideoFilter;
+        public override TrackerEvent TrackerEventID => TrackerEvent.LibraryFilterVideos;
     }
 }

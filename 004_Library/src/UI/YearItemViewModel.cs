@@ -36,6 +36,6 @@ namespace Library.UI
             return base.CompareTo(other);
         }
 
-        public override TrackerEvent TrackerEventID => TrackerEvent.SnagItLibraryYearFilter;
+        public override TrackerEvent TrackerEventID => TrackerEvent.LibraryFilterYear;
     }
 }

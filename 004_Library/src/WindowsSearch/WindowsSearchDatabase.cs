@@ -34,6 +34,8 @@ namespace Library.WindowsSearch
             }
             catch (System.Exception)
             {
+                connection?.Dispose();
+                connection = null;
             }
             return connection;
         });

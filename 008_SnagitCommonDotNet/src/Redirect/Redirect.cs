@@ -17,6 +17,7 @@ namespace SnagitCommonDotNet.Redirect
     {
         string ResolveRedirectToUrl(Redirects redirect);
         void LaunchRedirect(string target);
+        void LaunchHelpRedirect(Redirects redirect);
     }
 
     /// <summary>

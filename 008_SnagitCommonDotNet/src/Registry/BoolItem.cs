@@ -380,5 +380,18 @@ namespace SnagitCommonDotNet.Registry
         /// </summary>
         [ConfigItem(nameof(EnableMicrosoftTeamsShare), RegistryValueKind.DWord, false, RegistryKeyRoot.HKCU, RegistryKeyPath.SnagitVersion, false)]
         EnableMicrosoftTeamsShare,
+
+        /// <summary>
+        /// Skips the library location prompt (a policy set by an administrator, HKLM).
+        /// </summary>
+        [ConfigItem("DisableLibraryLocationPrompt", RegistryValueKind.DWord, false, RegistryKeyRoot.HKLM, RegistryKeyPath.SnagitVersion, false)]
+        DisableLibraryLocationPromptForCustomerCapture,
+
+        /// <summary>
+        /// The same "DisableLibraryLocationPrompt" value name as the member above, read from the
+        /// current user's key.
+        /// </summary>
+        [ConfigItem("DisableLibraryLocationPrompt", RegistryValueKind.DWord, false, RegistryKeyRoot.HKCU, RegistryKeyPath.SnagitVersion, false)]
+        DisableLibraryLocationPromptForCustomerLocate,
     }
 }

@@ -190,7 +190,7 @@ namespace SnagitCommonDotNet.Utilities
 
         public void Serialize(string fileName, T settings)
         {
-            Directory.CreateDirectory(_folder);
+            System.IO.Directory.CreateDirectory(_folder);
             File.WriteAllText(Path.Combine(_folder, fileName), JsonConvert.SerializeObject(settings, Newtonsoft.Json.Formatting.Indented));
         }
     }

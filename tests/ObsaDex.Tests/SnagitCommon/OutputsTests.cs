@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Directory = System.IO.Directory;
 using System.Linq;
 using System.Threading;
 using ObsaDex.DependencyInjection;
@@ -135,7 +136,12 @@ namespace ObsaDex.Tests.SnagitCommon
         public bool IsApplicationActive() => true;
         public event EventHandler WindowActivated { add { } remove { } }
         public event EventHandler WindowPositionChanged { add { } remove { } }
-        public void ShowMessageBox(MessageBoxType type, bool modal = true) => hostCalls.Add(type.ToString());
+        public ShowMessageResult ShowMessageBox(MessageBoxType type, bool modal = true)
+        {
+            hostCalls.Add(type.ToString());
+            return new ShowMessageResult();
+        }
+        public ShowMessageResult ShowMessageBox(MessageBoxType type, EventHandler<CustomMessageBoxEventArgs> buttonSelected, bool modal) => ShowMessageBox(type, modal);
         public ShowMessageResult ShowContextualMessageBox(ContextualMessageBoxType type, string context)
         {
             hostCalls.Add(type + " " + context);

@@ -6,7 +6,9 @@ namespace SnagitCommonDotNet.Utilities.MessageBoxes
         NewPlugin,
         InvalidPlugin,
         NoPermissionToInstallPlugin,
-        PluginUpdateError
+        PluginUpdateError,
+        CannotWriteToSelectedLibraryLocation,
+        ConfirmLibraryMove
     }
 
     /// <summary>Message boxes whose text names something, e.g. the package.</summary>
@@ -29,10 +31,21 @@ namespace SnagitCommonDotNet.Utilities.MessageBoxes
         public MessageBoxResponse MessageBoxResponse { get; set; }
     }
 
+    /// <summary>A click on a message box's button; Close false keeps the box open.</summary>
+    public class CustomMessageBoxEventArgs : System.EventArgs
+    {
+        public uint ButtonId { get; set; }
+        public bool Close { get; set; } = true;
+    }
+
     /// <summary>Shows the product's message boxes (the host supplies it).</summary>
     public interface IMessageBoxFactory
     {
-        void ShowMessageBox(MessageBoxType type, bool modal = true);
+        ShowMessageResult ShowMessageBox(MessageBoxType type, bool modal = true);
+
+        /// <summary>Shows the box; each button click calls back with the clicked button as sender.</summary>
+        ShowMessageResult ShowMessageBox(MessageBoxType type, System.EventHandler<CustomMessageBoxEventArgs> buttonSelected, bool modal);
+
         ShowMessageResult ShowContextualMessageBox(ContextualMessageBoxType type, string context);
     }
 }
