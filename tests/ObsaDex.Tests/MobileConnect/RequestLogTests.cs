@@ -45,10 +45,10 @@ namespace ObsaDex.Tests.MobileConnect
                 agent.Log("before start");
                 agent.Start();
                 WaitFor(() => File.Exists(LogFile(1)) && File.ReadAllText(LogFile(1)).Contains("before start"));
-                Thread.Sleep(100);
                 agent.Log("after start");
-                WaitFor(() => File.ReadAllText(LogFile(1)).Contains("after start"));
+                // Stop wakes the writer, which drains the queue before it ends.
                 agent.Stop();
+                WaitFor(() => File.ReadAllText(LogFile(1)).Contains("after start"));
             }
             var lines = File.ReadAllLines(LogFile(1));
             Assert.Equal(2, lines.Length);
