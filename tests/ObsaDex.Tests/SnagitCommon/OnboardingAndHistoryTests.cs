@@ -16,6 +16,7 @@ using Xunit;
 
 namespace ObsaDex.Tests.SnagitCommon
 {
+    [Collection("SnagitRegistry")]
     public class OnboardingAndHistoryTests
     {
         [Fact]
@@ -39,6 +40,34 @@ namespace ObsaDex.Tests.SnagitCommon
                 "Onboarding/OnboardingExitedTour: Name of Tour: Quick Video | Step Exited: 3 | Workflow Started From: Capture",
             }, tracker.Events);
             Assert.Throws<ArgumentOutOfRangeException>(() => analytics.TrackWorkflowStarted(OnboardingEnum.None, WorkflowStartedFrom.LearningCenter));
+        }
+
+        class Home : SnagitCommonDotNet.Utilities.Wrappers.IEnvironment
+        {
+            public string GetFolderPath(Environment.SpecialFolder folder) => "/home/user/" + folder;
+            public string ExpandEnvironmentVariables(string name) => name;
+            public string GetEnvironmentVariable(string variable, EnvironmentVariableTarget target) => null;
+        }
+
+        [Fact]
+        public void TourExamplesCloneIntoTheSettingsFolderOrLocalAppData()
+        {
+            var registry = new SnagitCommonDotNet.Registry.RegistryConfig();
+            registry.Delete(SnagitCommonDotNet.Registry.RegistryKeyPath.SnagitVersion);
+            var defaults = new CoachMarkConstants(registry, new Home());
+            Assert.Equal(Path.Combine("/home/user/LocalApplicationData", "ObsaDex", "Snagit", "Onboarding", SnagitCommonDotNetRes.Resources.OnboardingVideoExample),
+                defaults.GetSpecialQuickVideoCaseExampleVideoClonePath());
+
+            registry.SetValue(SnagitCommonDotNet.Registry.StringItem.UserSettingsPath, "/data/settings");
+            try
+            {
+                Assert.Equal(Path.Combine("/data/settings", "Onboarding", SnagitCommonDotNetRes.Resources.OnboardingScreenshotExample),
+                    new CoachMarkConstants(registry, new Home()).GetSpecialEnhancedScreenshotsCloneImagePath());
+            }
+            finally
+            {
+                registry.Delete(SnagitCommonDotNet.Registry.RegistryKeyPath.SnagitVersion);
+            }
         }
 
         static ShareEvent Share(int daysAgo, string title, string destination) =>

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace ObsaDex.Tests.SnagitCommon
 {
+    [Collection("SnagitRegistry")]
     public class RegistryConfigTests
     {
         [Fact]
