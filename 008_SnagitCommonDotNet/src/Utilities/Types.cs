@@ -69,23 +69,20 @@ namespace SnagitCommonDotNet.Utilities
     /// <summary>Converts between a window's pixels and WPF's device-independent units.</summary>
     public class DPI
     {
-        private readonly double _scaleX = 1;
-        private readonly double _scaleY = 1;
-
         public DPI(IntPtr hwnd)
         {
             var source = HwndSource.FromHwnd(hwnd);
             if (source?.CompositionTarget != null)
             {
-                _scaleX = source.CompositionTarget.TransformToDevice.M11;
-                _scaleY = source.CompositionTarget.TransformToDevice.M22;
+                ScaleX = source.CompositionTarget.TransformToDevice.M11;
+                ScaleY = source.CompositionTarget.TransformToDevice.M22;
             }
         }
 
-        public double ScaleX => _scaleX;
-        public double ScaleY => _scaleY;
+        public double ScaleX { get; } = 1;
+        public double ScaleY { get; } = 1;
 
-        public Rect FromPixels(Rect pixels) => new Rect(pixels.X / _scaleX, pixels.Y / _scaleY, pixels.Width / _scaleX, pixels.Height / _scaleY);
+        public Rect FromPixels(Rect pixels) => new Rect(pixels.X / ScaleX, pixels.Y / ScaleY, pixels.Width / ScaleX, pixels.Height / ScaleY);
     }
 
     public static class WindowExtensions
