@@ -27,7 +27,7 @@ namespace Library
             container.RegisterType<ILibraryQuery, LibraryQuery>();
             container.RegisterType<IMediaTypeQuery, MediaTypeQuery>();
             container.RegisterType<ITagsQuery, TagsQuery>();
-            container.RegisterType<ITagIconCache, TagIconCache>();
+            container.RegisterType<ITagIconCache, TagIconCache>(new ContainerControlledLifetimeManager());
             container.RegisterType<ICloudLibraryDetector, CloudLibraryDetector>();
             container.RegisterType<ICloudIconProvider, CloudIconProvider>();
             container.RegisterType<ILibraryLocationFactory, LibraryLocationFactory>();

@@ -12,6 +12,8 @@ namespace Library
         private const string MetadataFolderName = ".metadata";
         private readonly ILibraryStoreCrawlScopeManager _crawlScopeManager;
         private string _libraryDirectory = "";
+        private string _indexedDirectory = "";
+        private bool _enableReindexingOnFolderChange = true;
 
         public LibraryStore(IDatabase database, ILibraryStoreCrawlScopeManager crawlScopeManager)
         {
@@ -26,7 +28,31 @@ namespace Library
         public IDatabase Database { get; }
         public bool IsInitialized => !string.IsNullOrEmpty(_libraryDirectory);
         public bool EnableStatusWatching { get; set; } = true;
-        public bool EnableReindexingOnFolderChange { get; set; } = true;
+        /// <summary>
+        /// While off, the folder that was in the index is kept; turned back on, the index moves
+        /// from that folder to the current one if they differ.
+        /// </summary>
+        public bool EnableReindexingOnFolderChange
+        {
+            get => _enableReindexingOnFolderChange;
+            set
+            {
+                if (_enableReindexingOnFolderChange == value)
+                {
+                    return;
+                }
+                _enableReindexingOnFolderChange = value;
+                if (!value)
+                {
+                    _indexedDirectory = _libraryDirectory;
+                }
+                else if (!string.Equals(_indexedDirectory, _libraryDirectory, StringComparison.OrdinalIgnoreCase))
+                {
+                    MoveInIndex(_indexedDirectory);
+                }
+            }
+        }
+
         public bool IsMoving { get; set; }
 
         /// <summary>The library's own data, a direct child of the library folder (it moves with it).</summary>
@@ -45,15 +71,20 @@ namespace Library
                 }
                 if (EnableReindexingOnFolderChange && !IsMoving)
                 {
-                    if (!string.IsNullOrEmpty(previous))
-                    {
-                        _crawlScopeManager.RemoveFoldersFromIndex(previous);
-                    }
-                    if (IsInitialized)
-                    {
-                        _crawlScopeManager.AddFoldersToIndex(_libraryDirectory);
-                    }
+                    MoveInIndex(previous);
                 }
+            }
+        }
+
+        private void MoveInIndex(string previous)
+        {
+            if (!string.IsNullOrEmpty(previous))
+            {
+                _crawlScopeManager.RemoveFoldersFromIndex(previous);
+            }
+            if (IsInitialized)
+            {
+                _crawlScopeManager.AddFoldersToIndex(_libraryDirectory);
             }
         }
 

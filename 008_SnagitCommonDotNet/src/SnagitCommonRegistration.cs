@@ -37,7 +37,7 @@ namespace SnagitCommonDotNet
             container.RegisterType<IClientInfoContext, ClientInfoContext>();
             container.RegisterType<ICoachmarkAnalytics, CoachmarkAnalytics>();
             container.RegisterType<ICoachMarkConstants, CoachMarkConstants>();
-            container.RegisterType<ICoachmarkInteropMessenger, CoachmarkInteropMessenger>();
+            container.RegisterType<ICoachmarkInteropMessenger, CoachmarkInteropMessenger>(new ContainerControlledLifetimeManager());
             container.RegisterType<IObsaDexOutputUtils, ObsaDexOutputUtils>();
             container.RegisterType<IOutputDownloader, OutputDownloader>();
             container.RegisterType<ISilentOutputInstaller, SilentOutputInstaller>();

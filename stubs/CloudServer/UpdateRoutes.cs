@@ -1,3 +1,5 @@
+// Stand-in for the maker's update web services (the REST update check and the SOAP web
+// service the updater calls), which can't be had here: part of the CloudServer stand-in.
 using System;
 using System.IO;
 using System.Linq;
@@ -20,8 +22,6 @@ namespace CloudServer
         {
             _routes["POST /api/checkforupdates"] = CheckForUpdatesRest;
             _routes["POST /update_deploy/Updates.asmx"] = CheckForUpdatesSoap;
-            // The output (plug-in) update manifest; its packages are served from /files/.
-            _routes["GET /outputs/manifest.xml"] = context => SendFile(context.Response, Path.Combine(DataFolder, "OutputManifest.xml"));
         }
 
         /// <summary>

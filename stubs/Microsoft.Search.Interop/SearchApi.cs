@@ -32,12 +32,6 @@ namespace Microsoft.Search.Interop
         CATALOG_PAUSED_REASON_UPGRADING = 10
     }
 
-    public enum _FOLLOW_FLAGS
-    {
-        FF_INDEXCOMPLEXURLS = 1,
-        FF_SUPPRESSINDEXING = 2
-    }
-
     [ComImport, Guid("AB310581-AC80-11D1-8DF3-00C04FB6EF69"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ISearchManager
     {
@@ -52,13 +46,8 @@ namespace Microsoft.Search.Interop
         ISearchCatalogManager GetCatalog([MarshalAs(UnmanagedType.LPWStr)] string pszCatalog);
     }
 
-    [ComImport, Guid("AB310581-AC80-11D1-8DF3-00C04FB6EF69"), CoClass(typeof(CSearchManagerClass))]
+    [ComImport, Guid("AB310581-AC80-11D1-8DF3-00C04FB6EF69")]
     public interface CSearchManager : ISearchManager
-    {
-    }
-
-    [ComImport, Guid("7D096C5F-AC08-4F1F-BEB7-5C22C517CE39"), ClassInterface(ClassInterfaceType.None)]
-    public class CSearchManagerClass
     {
     }
 

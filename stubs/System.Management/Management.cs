@@ -22,7 +22,6 @@ namespace System.Management
 
         public object this[string propertyName]
         {
-            get => properties.TryGetValue(propertyName, out var value) ? value : null;
             set => properties[propertyName] = value;
         }
 

@@ -10,8 +10,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 {
     public enum CommonFileDialogResult
     {
-        None,
-        Ok,
+        Ok = 1,
         Cancel
     }
 

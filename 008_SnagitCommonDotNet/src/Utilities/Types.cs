@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
@@ -53,7 +51,7 @@ namespace SnagitCommonDotNet.Utilities
         public virtual string UserSettingsDirectory => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ObsaDex", "Snagit");
         public string OutputInstallRootDirectory => Path.Combine(UserSettingsDirectory, "Outputs");
         public string OutputInstallDirectory => Path.Combine(OutputInstallRootDirectory, ObsaDex.ExtensibilityFramework.Plugins.CurrentVersion.ArchitectureVersion);
-        public virtual string DefaultOutputsDirectory => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DefaultOutputs");
+        public string DefaultOutputsDirectory => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DefaultOutputs");
     }
 
     /// <summary>The host's main window (the host supplies it).</summary>
@@ -102,32 +100,10 @@ namespace SnagitCommonDotNet.Utilities
 
     public static class UtilityMethods
     {
-        /// <summary>
-        /// Runs the action on the UI thread and waits for it. A host without a WPF application has
-        /// no dispatcher, and the action runs on the calling thread.
-        /// </summary>
+        /// <summary>Runs the action on the UI thread and waits for it.</summary>
         public static void CallOnUIThread(Action action)
         {
-            if (!AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "PresentationFramework"))
-            {
-                action();
-                return;
-            }
-            InvokeOnDispatcher(action);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void InvokeOnDispatcher(Action action)
-        {
-            var dispatcher = Application.Current?.Dispatcher;
-            if (dispatcher == null || dispatcher.CheckAccess())
-            {
-                action();
-            }
-            else
-            {
-                dispatcher.Invoke(action);
-            }
+            Application.Current.Dispatcher.Invoke(action);
         }
     }
 

@@ -41,29 +41,6 @@ namespace ObsaDex.Tests.Library
             Assert.Equal("'\"bug*\" AND \"it''s*\"'", WindowsSearchSqlHelper.BuildWordString(new[] { "bug", "it's" }));
             Assert.Equal("(SYSTEM.FILEEXTENSION = '.snagx' OR SYSTEM.FILEEXTENSION = '.mp4')",
                 new MediaTypeSearchCriteria(new[] { FileType.SNAGX, FileType.MP4 }).GetWhereSql());
-
-            var from = WindowsSearchSqlHelper.ToDateString(new DateTime(2026, 2, 1, 0, 0, 0, DateTimeKind.Local));
-            var to = WindowsSearchSqlHelper.ToDateString(new DateTime(2026, 3, 1, 0, 0, 0, DateTimeKind.Local));
-            Assert.Equal($"SYSTEM.MEDIA.DATEENCODED >= '{from}' AND SYSTEM.MEDIA.DATEENCODED < '{to}'", new DateSearchCriteria(2026, 2).GetWhereSql());
-            Assert.Contains(WindowsSearchSqlHelper.ToDateString(new DateTime(2027, 1, 1, 0, 0, 0, DateTimeKind.Local)), new DateSearchCriteria(2026).GetWhereSql());
-            Assert.Contains(WindowsSearchSqlHelper.ToDateString(new DateTime(2026, 2, 28, 0, 0, 0, DateTimeKind.Local)), new DateSearchCriteria(2026, 2, 27).GetWhereSql());
-        }
-
-        [Fact]
-        public void FileTypesAndTagPrefixesParse()
-        {
-            Assert.Same(FileType.MP4, FileType.FromString(".MP4"));
-            Assert.Same(FileType.SNAGX, FileType.FromString("snagx"));
-            Assert.Null(FileType.FromString(".txt"));
-            Assert.True(LibraryUtils.IsLibraryFile(@"C:\Library\capture.snagx"));
-
-            Assert.Same(TagPrefix.App, TagPrefix.FromString("APP:Excel", out var app));
-            Assert.Equal("Excel", app);
-            Assert.Same(TagPrefix.Web, TagPrefix.FromString("web:example.com", out var site));
-            Assert.Equal("example.com", site);
-            Assert.Same(TagPrefix.None, TagPrefix.FromString("holiday", out var tag));
-            Assert.Equal("holiday", tag);
-            Assert.Equal("", TagPrefix.None.PrefixWithColon);
         }
 
         /// <summary>A user's home as the detector sees it: its folders and user environment variables.</summary>

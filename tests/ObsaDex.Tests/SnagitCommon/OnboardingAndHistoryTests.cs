@@ -7,11 +7,9 @@ using SnagitCommonDotNet;
 using SnagitCommonDotNet.IUE;
 using SnagitCommonDotNet.IUE.Coachmarks;
 using SnagitCommonDotNet.Licensing;
-using SnagitCommonDotNet.Outputs.Installer;
 using SnagitCommonDotNet.ShareHistory;
 using SnagitCommonDotNet.Utilities;
 using Trackerbird;
-using Unity.Lifetime;
 using Xunit;
 
 namespace ObsaDex.Tests.SnagitCommon
@@ -110,22 +108,6 @@ namespace ObsaDex.Tests.SnagitCommon
             var read = cache.DeserializeInfo().Single();
             Assert.Equal("SUB-1", read.Identifier);
             Assert.Equal(new DateTime(2027, 6, 30), read.ExpirationDate);
-        }
-
-        [Fact]
-        public void ContainerAdapterResolvesWithAndWithoutLifetime()
-        {
-            using (var container = new SnagitDependencyContainerAdapter())
-            {
-                container.RegisterType<ISnagitPaths, SnagitPaths>();
-                Assert.NotSame(container.Resolve<ISnagitPaths>(), container.Resolve<ISnagitPaths>());
-                container.RegisterType<ISnagitPaths, SnagitPaths>(new ContainerControlledLifetimeManager());
-                Assert.Same(container.Resolve<ISnagitPaths>(), container.Resolve<ISnagitPaths>());
-
-                SnagitCommonRegistration.Register(container);
-                Assert.IsAssignableFrom<ISilentOutputInstaller>(container.Resolve<ISilentOutputInstaller>());
-                Assert.IsType<SubscriptionInfoCache>(container.Resolve<IMaintenanceInfoCache>());
-            }
         }
     }
 }

@@ -36,7 +36,6 @@ namespace ObsaDex.Tests.SnagitCommon
         {
             public string Root;
             public override string UserSettingsDirectory => Path.Combine(Root, "settings");
-            public override string DefaultOutputsDirectory => Path.Combine(Root, "defaults");
         }
 
         public OutputsTests()

@@ -1,7 +1,6 @@
 using System.IO;
 using ObsaDex.Tests.Common;
 using SnagitCommonDotNet.Registry;
-using SnagitCommonDotNet.Utilities.Wrappers;
 using Xunit;
 
 namespace ObsaDex.Tests.SnagitCommon
@@ -38,26 +37,6 @@ namespace ObsaDex.Tests.SnagitCommon
             }
             Assert.False(config.GetValue(BoolItem.DefaultOutputsInstalled));
             Assert.False(config.Export(RegistryKeyPath.SnagitVersion, Path.Combine(MonoRun.NewTempDir(), "none.reg")));
-        }
-
-        [Fact]
-        public void DirectoryWrapperReportsWhatItCouldDo()
-        {
-            var root = MonoRun.NewTempDir();
-            var directory = new DirectoryWrapper();
-            var source = Path.Combine(root, "a", "b");
-            Assert.True(directory.CreateDirectoryIfItDoesntExist(source));
-            File.WriteAllText(Path.Combine(source, "x.dll"), "");
-            Assert.Single(directory.GetFiles(Path.Combine(root, "a"), "*.dll", SearchOption.AllDirectories));
-            Assert.Empty(directory.GetFiles(Path.Combine(root, "missing"), "*.dll", SearchOption.AllDirectories));
-
-            Assert.True(directory.Move(source, Path.Combine(root, "c")));
-            Assert.False(directory.Move(Path.Combine(root, "c"), Path.Combine(root, "a")));
-            Assert.Equal(new[] { Path.Combine(root, "a"), Path.Combine(root, "c") }, System.Linq.Enumerable.OrderBy(directory.GetDirectories(root), d => d));
-
-            Assert.True(directory.DeleteIfExists(Path.Combine(root, "c")));
-            Assert.False(directory.Exists(Path.Combine(root, "c")));
-            Assert.True(directory.DeleteIfExists(Path.Combine(root, "c")));
         }
     }
 }

@@ -112,11 +112,24 @@ namespace ObsaDex.Tests.TorroTro
         [Fact]
         public void DownloadChecksTheHashAndInstallChecksItAgain()
         {
-            var offered = Offer("DemoSetup.exe");
+            // The installer writes the options it was started with beside itself.
+            var installer = "#!/bin/sh\necho \"$@\" > \"$0.options\"\n";
+            var offered = Offer("DemoSetup.exe", installer);
             var good = Download(new Updater(), LocalCheck("2.1", new Uri(offered).AbsoluteUri, Sha256(offered)), folder);
             Assert.True(good.Started);
             Assert.Equal(Path.Combine(folder, "DemoUpdate.exe"), good.Result.InstallerPath);
-            Assert.Equal("installer", File.ReadAllText(good.Result.InstallerPath));
+            Assert.Equal(installer, File.ReadAllText(good.Result.InstallerPath));
+
+            // Windows runs a downloaded .exe as it is; here the script needs the execute bit.
+            Process.Start("chmod", $"+x \"{good.Result.InstallerPath}\"").WaitForExit();
+            new Updater().InstallUpdate(good.Result, InstallOptions.Quiet);
+            var options = good.Result.InstallerPath + ".options";
+            for (var waited = 0; !File.Exists(options) && waited < 100; waited++)
+            {
+                Thread.Sleep(100);
+            }
+            Thread.Sleep(100);
+            Assert.Equal(InstallOptions.Quiet.ToString(), File.ReadAllText(options).Trim());
 
             File.AppendAllText(good.Result.InstallerPath, "changed");
             Assert.Throws<UnableToInstallUpdateException>(() => new Updater().InstallUpdate(good.Result, InstallOptions.Quiet));

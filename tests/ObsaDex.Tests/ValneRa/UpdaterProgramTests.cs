@@ -44,6 +44,14 @@ namespace ObsaDex.Tests.ValneRa
         XElement Product(string name) => XDocument.Load(Path.Combine(data, "ObsaDex", "Updater", "UpdaterSettings.xml"))
             .Root.Elements("Product").SingleOrDefault(p => (string)p.Attribute("Name") == name);
 
+        void Store(string name, string element, string value)
+        {
+            var file = Path.Combine(data, "ObsaDex", "Updater", "UpdaterSettings.xml");
+            var document = XDocument.Load(file);
+            document.Root.Elements("Product").Single(p => (string)p.Attribute("Name") == name).SetElementValue(element, value);
+            document.Save(file);
+        }
+
         [Fact]
         public void AddAndRemoveWriteAndRemoveTheSettings()
         {
@@ -80,22 +88,57 @@ namespace ObsaDex.Tests.ValneRa
             Offer("1.1.0", "00FF");
             Assert.DoesNotContain("msiexec", Updater("Demo 1.0.0 install").Output);
             Assert.Equal("VerificationFailed", (string)Product("Demo").Element("CurrentStatus"));
-        }
-
-        [Fact]
-        public void ResetErrorsClearsTheStatusAndRunsNothingElse()
-        {
-            Updater("add Demo 1.0.0");
-            Offer("1.1.0", "00FF");
-            Updater("Demo 1.0.0 install");
             Assert.NotEmpty((string)Product("Demo").Element("Message"));
+
             var log = Path.Combine(data, "ObsaDex", "Updater", "Updater.log");
             File.Delete(log);
-
             Updater("reseterrors Demo 1.0.0");
             Assert.Equal("", (string)Product("Demo").Element("Message"));
             Assert.Equal("Check", (string)Product("Demo").Element("CurrentStatus"));
             Assert.DoesNotContain("IterateThroughTheStates", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void CheckForSameMajorAnswersFromTheStoredAndTheOfferedVersion()
+        {
+            Updater("add Demo 1.0.0");
+            Store("Demo", "NextVersion", "2.0.0");
+            Offer("2.1.0");
+            Assert.Equal(1, Updater("checkforsamemajor Demo 1.0.0").ExitCode);
+            Offer("3.0.0");
+            Assert.Equal(0, Updater("checkforsamemajor Demo 1.0.0").ExitCode);
+        }
+
+        [Fact]
+        public void AllChecksTheDueProductsAndSkipsAnInstalledOne()
+        {
+            Updater("add Demo 1.0.0");
+            Updater("add Other 1.0.0");
+            Store("Other", "Message", "Installed");
+            Offer("1.0.0");
+            Updater("all");
+            Assert.Equal("Done", (string)Product("Demo").Element("Message"));
+            Assert.True(DateTime.Parse((string)Product("Demo").Element("NextRun")) > DateTime.Now);
+            Assert.Null(Product("Other").Element("NextRun"));
+        }
+
+        [Fact]
+        public void TaskAndEventLogCommandsReachTheirTools()
+        {
+            var output = MonoRun.Run("RennoRex.exe", "removetask", new Dictionary<string, string>
+            {
+                ["XDG_DATA_HOME"] = data,
+                ["PATH"] = MonoRun.BinDir + ":" + Environment.GetEnvironmentVariable("PATH"),
+            }).Output;
+            Assert.Contains("schtasks /Delete /TN ObsaDex Updater /F", output);
+
+            var eventLog = MonoRun.NewTempDir();
+            MonoRun.Run("RennoRex.exe", "createlogsource", new Dictionary<string, string>
+            {
+                ["XDG_DATA_HOME"] = data,
+                ["MONO_EVENTLOG_TYPE"] = "local:" + eventLog,
+            });
+            Assert.True(Directory.Exists(Path.Combine(eventLog, "Application", "ObsaDex Updater")));
         }
     }
 }

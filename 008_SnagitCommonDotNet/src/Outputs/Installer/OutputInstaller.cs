@@ -344,7 +344,11 @@ namespace SnagitCommonDotNet.Outputs.Installer
             if (args == null) { return; }
 
             var output = args.Modules.OfType<ObsaDexOutput>().FirstOrDefault();
-            if (output == null) { return; }
+            if (output == null)
+            {
+                _featureProvider.ModulesAdded -= OnModulesAdded;
+                return;
+            }
 
             UtilityMethods.CallOnUIThread(() =>
             {

@@ -54,16 +54,30 @@ namespace SnagitCommonDotNet.Outputs.Resolver
         {
             var featuresList = features.ToList();
 
+            var modules = new List<IFeatureModule>();
+
             foreach (var feature in featuresList)
             {
-                feature.Initialize(_appContextProvider);
-                lock (_featureLock)
+                // A feature that throws in Initialize or GetModules is skipped, so one bad
+                // plug-in cannot stop the rest.
+                try
                 {
-                    _features.Add(feature);
+                    feature.Initialize(_appContextProvider);
+                    modules.AddRange(feature.GetModules());
+                    lock (_featureLock)
+                    {
+                        _features.Add(feature);
+                    }
+                }
+                catch
+                {
                 }
             }
-            var modulesAddedArgs = new ModulesAddedEventArgs(featuresList.SelectMany(x => x.GetModules()).ToList());
-            ModulesAdded?.Invoke(this, modulesAddedArgs);
+            if (modules.Count > 0)
+            {
+                var modulesAddedArgs = new ModulesAddedEventArgs(modules);
+                ModulesAdded?.Invoke(this, modulesAddedArgs);
+            }
         }
 
         public IReadOnlyList<T> GetModules<T>() where T : IFeatureModule

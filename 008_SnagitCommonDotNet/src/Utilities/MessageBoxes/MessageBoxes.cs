@@ -43,8 +43,11 @@ namespace SnagitCommonDotNet.Utilities.MessageBoxes
     {
         ShowMessageResult ShowMessageBox(MessageBoxType type, bool modal = true);
 
-        /// <summary>Shows the box; each button click calls back with the clicked button as sender.</summary>
-        ShowMessageResult ShowMessageBox(MessageBoxType type, System.EventHandler<CustomMessageBoxEventArgs> buttonSelected, bool modal);
+        /// <summary>
+        /// Shows the box modally; each button click calls back with the clicked button as sender.
+        /// With closeBeforeCallback false the box stays open while the callback runs.
+        /// </summary>
+        ShowMessageResult ShowMessageBox(MessageBoxType type, System.EventHandler<CustomMessageBoxEventArgs> buttonSelected, bool closeBeforeCallback);
 
         ShowMessageResult ShowContextualMessageBox(ContextualMessageBoxType type, string context);
     }

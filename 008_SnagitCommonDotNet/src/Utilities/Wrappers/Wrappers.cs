@@ -15,7 +15,7 @@ namespace SnagitCommonDotNet.Utilities.Wrappers
         System.Collections.Generic.IEnumerable<string> GetDirectories(string path);
         System.Collections.Generic.IEnumerable<string> Enumerate(string path, string searchPattern);
         bool CanWriteToDirectory(string path);
-        void EditAttributesOfFolder(string path, uint attributesToSet, uint attributesToRemove);
+        bool EditAttributesOfFolder(string path, uint attributesToSet, uint attributesToRemove);
         bool DeleteIfEmpty(string path);
         string GetDirectoryRoot(string path);
     }
@@ -35,7 +35,11 @@ namespace SnagitCommonDotNet.Utilities.Wrappers
 
         public bool CreateDirectoryIfItDoesntExist(string path) => Try(() => System.IO.Directory.CreateDirectory(path));
 
-        public bool Move(string sourcePath, string destinationPath) => Try(() => System.IO.Directory.Move(sourcePath, destinationPath));
+        public bool Move(string sourcePath, string destinationPath) => Try(() =>
+        {
+            System.IO.Directory.CreateDirectory(Path.GetDirectoryName(destinationPath));
+            System.IO.Directory.Move(sourcePath, destinationPath);
+        });
 
         public string[] GetFiles(string path, string searchPattern, SearchOption searchOption) =>
             System.IO.Directory.Exists(path) ? System.IO.Directory.GetFiles(path, searchPattern, searchOption) : new string[0];
@@ -54,11 +58,11 @@ namespace SnagitCommonDotNet.Utilities.Wrappers
             File.Delete(probe);
         });
 
-        public void EditAttributesOfFolder(string path, uint attributesToSet, uint attributesToRemove)
+        public bool EditAttributesOfFolder(string path, uint attributesToSet, uint attributesToRemove) => Try(() =>
         {
             var info = new DirectoryInfo(path);
             info.Attributes = (FileAttributes)(((uint)info.Attributes | attributesToSet) & ~attributesToRemove);
-        }
+        });
 
         public bool DeleteIfEmpty(string path) => System.IO.Directory.Exists(path) && !System.IO.Directory.EnumerateFileSystemEntries(path).Any() && Try(() => System.IO.Directory.Delete(path));
 
