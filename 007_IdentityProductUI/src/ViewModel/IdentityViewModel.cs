@@ -80,6 +80,7 @@ namespace Identity.Product.UI.ViewModel
         private ICommand _subscriptionExpiredLearnMoreCommand;
         private ICommand _extendTrialCommand;
         private ICommand _offlineActivationContinueCommand;
+        private ICommand _openLinkCommand;
 
         public IdentityViewModel()
             : this(null, null, null, null, null, null )
@@ -755,6 +756,18 @@ namespace Identity.Product.UI.ViewModel
             get { return _offlineActivationContinueCommand ?? (_offlineActivationContinueCommand = new DelegateCommand(_ =>
             {
                 _controller.ActivateOffline(Key);
+            })); }
+        }
+
+        /// <summary>
+        /// Opens an outside link of the content text (its address is the parameter) in the
+        /// default browser.
+        /// </summary>
+        public ICommand OpenLinkCommand
+        {
+            get { return _openLinkCommand ?? (_openLinkCommand = new DelegateCommand(link =>
+            {
+                System.Diagnostics.Process.Start((string)link);
             })); }
         }
     }
