@@ -35,21 +35,26 @@ namespace ObsaDex.Tests.ValneRa
             File.WriteAllText(Path.Combine(served, "updates.json"),
                 $"[{{\"product\":\"Demo\",\"nextVersion\":\"{nextVersion}\",\"file\":\"DemoSetup.exe\"{(hash == null ? "" : $",\"fileHashCode\":\"{hash}\"")}}}]");
 
-        (int ExitCode, string Output) Updater(string args) => MonoRun.Run("RennoRex.exe", args, new Dictionary<string, string>
+        (int ExitCode, string Output) Updater(string args, string variable = null, string value = null)
         {
-            ["XDG_DATA_HOME"] = data,
-            ["MONO_IOMAP"] = "all",
-        });
+            var env = new Dictionary<string, string> { ["XDG_DATA_HOME"] = data, ["MONO_IOMAP"] = "all" };
+            if (variable != null)
+            {
+                env[variable] = value;
+            }
+            return MonoRun.Run("RennoRex.exe", args, env);
+        }
 
-        XElement Product(string name) => XDocument.Load(Path.Combine(data, "ObsaDex", "Updater", "UpdaterSettings.xml"))
+        string SettingsFile => Path.Combine(data, "ObsaDex", "Updater", "UpdaterSettings.xml");
+
+        XElement Product(string name) => XDocument.Load(SettingsFile)
             .Root.Elements("Product").SingleOrDefault(p => (string)p.Attribute("Name") == name);
 
         void Store(string name, string element, string value)
         {
-            var file = Path.Combine(data, "ObsaDex", "Updater", "UpdaterSettings.xml");
-            var document = XDocument.Load(file);
+            var document = XDocument.Load(SettingsFile);
             document.Root.Elements("Product").Single(p => (string)p.Attribute("Name") == name).SetElementValue(element, value);
-            document.Save(file);
+            document.Save(SettingsFile);
         }
 
         [Fact]
@@ -125,19 +130,11 @@ namespace ObsaDex.Tests.ValneRa
         [Fact]
         public void TaskAndEventLogCommandsReachTheirTools()
         {
-            var output = MonoRun.Run("RennoRex.exe", "removetask", new Dictionary<string, string>
-            {
-                ["XDG_DATA_HOME"] = data,
-                ["PATH"] = MonoRun.BinDir + ":" + Environment.GetEnvironmentVariable("PATH"),
-            }).Output;
+            var output = Updater("removetask", "PATH", MonoRun.BinDir + ":" + Environment.GetEnvironmentVariable("PATH")).Output;
             Assert.Contains("schtasks /Delete /TN ObsaDex Updater /F", output);
 
             var eventLog = MonoRun.NewTempDir();
-            MonoRun.Run("RennoRex.exe", "createlogsource", new Dictionary<string, string>
-            {
-                ["XDG_DATA_HOME"] = data,
-                ["MONO_EVENTLOG_TYPE"] = "local:" + eventLog,
-            });
+            Updater("createlogsource", "MONO_EVENTLOG_TYPE", "local:" + eventLog);
             Assert.True(Directory.Exists(Path.Combine(eventLog, "Application", "ObsaDex Updater")));
         }
     }
