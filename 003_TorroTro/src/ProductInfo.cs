@@ -44,9 +44,7 @@ namespace TorroTro
             }
 
             Product = product ?? throw new ArgumentNullException(nameof(product));
-            // A null version throws ArgumentException instead of ArgumentNullException, so callers
-            // that catch the null type will not catch this case.
-            CurrentVersion = currentVersion ?? throw new ArgumentException(nameof(currentVersion));
+            CurrentVersion = currentVersion ?? throw new ArgumentNullException(nameof(currentVersion));
             // serverEnvironment is stored without a null check; a null value will only fail later,
             // when CheckForUpdatesAsync calls GetServerUri.
             ServerEnvironment = serverEnvironment;

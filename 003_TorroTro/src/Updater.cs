@@ -185,7 +185,7 @@ namespace TorroTro
                 // Check for API availability
                 try
                 {
-                    // Creates a new wrapper and attaches handlers on every call, replacing any
+                    // Creates a new wrapper and attaches handlers on every call, after detaching any
                     // wrapper that is still active.
                     InitializeDownloadApi();
                 }
@@ -204,15 +204,25 @@ namespace TorroTro
                 }
 
                 // Throws ArgumentException if the response is missing required fields, before any
-                // state is recorded. That exception faults the returned task.
-                var downloadSettings = new DownloadSettings(downloadOptions, updateResponse);
+                // state is recorded; the new wrapper is detached and the exception faults the
+                // returned task.
+                DownloadSettings downloadSettings;
+                try
+                {
+                    downloadSettings = new DownloadSettings(downloadOptions, updateResponse);
+                }
+                catch
+                {
+                    CleanupDownloadApi();
+                    throw;
+                }
                 _fileHashCode = updateResponse.FileHashCode;
 
                 string downloadName = GetDownloadName(updateResponse.Product);
                 // For example, product "Foo", folder C:\Dl and a link ending in setup.exe give
                 // C:\Dl\FooUpdate.exe; the extension comes from the URL, not from the product
                 // name.
-                _downloadFileName = GetDownloadFileName(downloadName, downloadOptions.DownloadLocation, updateResponse.DownloadLink.AbsoluteUri);
+                _downloadFileName = GetDownloadFileName(downloadName, downloadOptions.DownloadLocation, updateResponse.DownloadLink.AbsolutePath);
 
                 // An existing file with a matching hash is reported as completed immediately,
                 // without contacting BITS.
@@ -263,6 +273,7 @@ namespace TorroTro
 
         private void InitializeDownloadApi()
         {
+            CleanupDownloadApi();
             DownloadWrapper = DownloadWrapperFactoryImpl.CreateDownloadWrapper();
 
             DownloadWrapper.DownloadFinished += new EventHandler(HandleDownloadFinished);

@@ -82,7 +82,7 @@ namespace ExtraSteps
                 // passes.
                 if (CheckForUninstallString(productCode)) // only attempt if present
                 {
-                    var process = new Process
+                    using var process = new Process
                     {
                         StartInfo =
                         {
@@ -97,9 +97,9 @@ namespace ExtraSteps
                     // read.
                     process.WaitForExit();
 
-                    // Any nonzero exit code counts as failure, including codes that only ask for a
-                    // reboot.
-                    if (process.ExitCode != 0)
+                    // Any nonzero exit code counts as failure, except the codes that report success
+                    // and only ask for a reboot (3010) or start one (1641).
+                    if (process.ExitCode != 0 && process.ExitCode != 3010 && process.ExitCode != 1641)
                     {
                         return false;
                     }

@@ -14,16 +14,17 @@ namespace ExtraSteps
             // Writing to ClassesRoot needs administrator rights; a failure here is not caught and
             // ends the program with an exception.
             var classesRoot = Registry.ClassesRoot;
-            var softwareObsadexKey = classesRoot.CreateSubKey(@"obsadexsnagit");
+            using var softwareObsadexKey = classesRoot.CreateSubKey(@"obsadexsnagit");
             softwareObsadexKey.SetValue(string.Empty, @"URL:Snagit Protocol");
             softwareObsadexKey.SetValue(@"URL Protocol", string.Empty);
-            var subCompany = softwareObsadexKey.CreateSubKey("DefaultIcon");
+            using var subCompany = softwareObsadexKey.CreateSubKey("DefaultIcon");
             // installDir is used as given; a trailing backslash produces a doubled separator in
             // the path.
             subCompany.SetValue(string.Empty, $@"{installDir}\SnagitEditor.exe");
             // Quoting both the executable path and %1 keeps paths and URLs with spaces as single
             // arguments.
-            classesRoot.CreateSubKey(@"obsadexsnagit\Shell\open\command").SetValue(string.Empty, $@"""{installDir}\SnagitEditor.exe"" ""%1""");
+            using var commandKey = classesRoot.CreateSubKey(@"obsadexsnagit\Shell\open\command");
+            commandKey.SetValue(string.Empty, $@"""{installDir}\SnagitEditor.exe"" ""%1""");
         }
     }
 }

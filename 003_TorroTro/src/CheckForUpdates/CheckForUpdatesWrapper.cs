@@ -100,7 +100,7 @@ namespace TorroTro.CheckForUpdates
                         new XElement(torroTroNamespace + "os", Environment.OSVersion.Version),
                         new XElement(torroTroNamespace + "dotNet", GetHighestDotNetVersion()),
                         new XElement(torroTroNamespace + "processor"),
-                        new XElement(torroTroNamespace + "bitness", "64"),
+                        new XElement(torroTroNamespace + "bitness", IntPtr.Size == 8 ? "64" : "32"),
                         new XElement(torroTroNamespace + "KeyVersion", "0"))));
         }
 

@@ -52,7 +52,7 @@ namespace TorroTro.CheckForUpdates
                 new XElement(localHostNameSpace + "language", currentCultureInfo.ThreeLetterWindowsLanguageName),
                 new XElement(localHostNameSpace + "keyType"), new XElement(localHostNameSpace + "key"),
                 new XElement(localHostNameSpace + "os", Environment.OSVersion.Version),
-                new XElement(localHostNameSpace + "dotNet", _dotNetRegistryReader.GetHighestDotNetVersion()), new XElement(localHostNameSpace + "processor"), new XElement(localHostNameSpace + "bitness", "64"),
+                new XElement(localHostNameSpace + "dotNet", _dotNetRegistryReader.GetHighestDotNetVersion()), new XElement(localHostNameSpace + "processor"), new XElement(localHostNameSpace + "bitness", IntPtr.Size == 8 ? "64" : "32"),
                 new XElement(localHostNameSpace + "KeyVersion", "0"))));
 
             return soapElements;
@@ -76,6 +76,7 @@ namespace TorroTro.CheckForUpdates
             var httpResponseMessage = await _httpClient.SendAsync(request, cancellationToken);
             if (!httpResponseMessage.IsSuccessStatusCode)
             {
+                httpResponseMessage.Dispose();
                 throw new CheckForUpdatesException($"HTTP request failed with status code: {httpResponseMessage.StatusCode}");
             }
             

@@ -163,10 +163,12 @@ namespace Library.Moving
                moveSuccessful = MoveItems(itemsToMove, newLocation, progressSink);
                if (!moveSuccessful && progressSink.FinishedItems?.Any() == true)
                {
-                  // Partial failure sends the already-moved items back to the old folder in the
-                  // background, with no UI and no confirmations. The store is pointed back at the
-                  // old folder right away, without waiting.
-                  _ = System.Threading.Tasks.Task.Run(() => MoveItems(progressSink.FinishedItems, currentLocation, null, false));
+                  // Partial failure sends the already-moved items back to the old folder, with no
+                  // UI and no confirmations, before the store is pointed back at the old folder.
+                  if (!MoveItems(progressSink.FinishedItems, currentLocation, null, false))
+                  {
+                     ObsaDex.Logging.Log.Warning($"Library move rollback failed; items left in {newLocation}");
+                  }
                }
             }
          }

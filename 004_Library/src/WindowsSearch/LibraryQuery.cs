@@ -257,8 +257,8 @@ namespace Library.WindowsSearch
                 foreach (var file in files)
                 {
                     // The scan has no media metadata, so duration is 0 and dimensions are -1.
-                    // Times are passed in UTC here, while index items carry local times.
-                    var item = new LibraryItemViewModel(file.FullName, file.CreationTimeUtc, file.LastWriteTimeUtc, file.Length, 0, -1, -1);
+                    // Times are local, as for index items.
+                    var item = new LibraryItemViewModel(file.FullName, file.CreationTime, file.LastWriteTime, file.Length, 0, -1, -1);
                     if(isInterop)
                     {
                         libraryCollection.InteropList.Add(item);

@@ -10,7 +10,7 @@ namespace Library.WindowsSearch
             {
                 // Checks the Windows Search service by its service name; any failure reads as not
                 // running.
-                var controller = new System.ServiceProcess.ServiceController("WSearch");
+                using var controller = new System.ServiceProcess.ServiceController("WSearch");
                 return controller.Status == System.ServiceProcess.ServiceControllerStatus.Running;
             }
             catch (System.Exception)

@@ -116,7 +116,7 @@ namespace Library.WindowsSearch
                     //When it ticks, we run test
                     _timer.Tick += _timer_Tick;
                     //Set period of test.
-                    _timer.Interval = TimeSpan.FromSeconds(WindowsSearchStatusCheckPeriodInSeconds);
+                    _timer.Interval = _quickRefresh ? TimeSpan.FromMilliseconds(100) : TimeSpan.FromSeconds(WindowsSearchStatusCheckPeriodInSeconds);
                     //Start the timer 
                     _timer.Start();
                     //And start background timer pump

@@ -43,6 +43,15 @@ namespace ObsaDex.Tests.Library
                 new MediaTypeSearchCriteria(new[] { FileType.SNAGX, FileType.MP4 }).GetWhereSql());
         }
 
+        [Fact]
+        public void CategoriesSortByName()
+        {
+            var categories = new System.Collections.ObjectModel.ObservableCollection<global::Library.UI.CategoryItemViewModel>();
+            categories.AddSorted(new global::Library.UI.TagGroupItemViewModel { Name = "Work" });
+            categories.AddSorted(new global::Library.UI.TagGroupItemViewModel { Name = "Home" });
+            Assert.Equal(new[] { "Home", "Work" }, categories.Select(c => c.Name));
+        }
+
         /// <summary>A user's home as the detector sees it: its folders and user environment variables.</summary>
         class Home : IEnvironment
         {

@@ -144,9 +144,10 @@ namespace ObsaDex.Tests.TorroTro
         {
             var offered = Offer("DemoSetup.exe");
             File.Copy(offered, Path.Combine(folder, "DemoUpdate.exe"));
-            var done = Download(new Updater(), LocalCheck("2.1", new Uri(offered).AbsoluteUri, Sha256(offered)), folder);
+            // A signed link carries a query after the file name; the extension stops before it.
+            var done = Download(new Updater(), LocalCheck("2.1", new Uri(offered).AbsoluteUri + "?sig=1", Sha256(offered)), folder);
             Assert.False(done.Started);
-            Assert.NotNull(done.Result);
+            Assert.Equal(Path.Combine(folder, "DemoUpdate.exe"), done.Result.InstallerPath);
         }
 
         static BG_JOB_STATE JobState(string name)
