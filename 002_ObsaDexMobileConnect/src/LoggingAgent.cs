@@ -27,7 +27,7 @@ namespace ObsaDex.MobileConnect
             // Created signalled so the worker drains anything queued before Start on its first
             // pass; any previous event is disposed first.
             _autoResetEvent = new AutoResetEvent(true);
-            _taskFactory.StartNew(TaskProc);
+            _task = _taskFactory.StartNew(TaskProc);
         }
 
         public void Stop()
@@ -45,6 +45,9 @@ namespace ObsaDex.MobileConnect
             while (_isRunning)
             {
                 _autoResetEvent.WaitOne();
+                // Cleared before the drain, so a Log call that sets the event after the inner loop
+                // sees an empty queue wakes the next pass.
+                _autoResetEvent.Reset();
                 while (_logQueue.Count > 0)
                 {
                     if (_logQueue.TryDequeue(out var logData))
@@ -52,10 +55,6 @@ namespace ObsaDex.MobileConnect
                         _requestLogWriter.Write(logData);
                     }
                 }
-
-                // A Log call that sets the event after the inner loop sees an empty queue is
-                // cleared here, so its line waits in the queue until the next signal.
-                _autoResetEvent.Reset();
             }
         }
 
@@ -67,6 +66,7 @@ namespace ObsaDex.MobileConnect
 
         private readonly ConcurrentQueue<string> _logQueue = new ConcurrentQueue<string>();
         private AutoResetEvent _autoResetEvent;
+        private System.Threading.Tasks.Task _task;
 
         /// <summary>
         /// Before Start the event is null, so the line is only queued and gets written once Start
@@ -85,6 +85,11 @@ namespace ObsaDex.MobileConnect
         {
             if (disposing)
             {
+                // A worker still draining after Stop ends before its event is disposed.
+                if (!_isRunning)
+                {
+                    _task?.Wait();
+                }
                 SafeDispose();
             }
         }

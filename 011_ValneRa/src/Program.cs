@@ -302,11 +302,15 @@ namespace ValneRa
 				        else
 				        {
 				            Logging.Info(String.Format(CultureInfo.InvariantCulture, "Skipping Product {0} because... ready to install = {1} or already installed = {2} or next run {3} >= now {4}", currentProductSettings.ProductName, currentProductUpdate.Message == ("Ready To Install") ? "yes" : "no", currentProductUpdate.Message == ("Installed") ? "yes" : "no", currentProductUpdate.NextRun.ToString(CultureInfo.InvariantCulture), DateTime.Now.ToString(CultureInfo.InvariantCulture)));
+				            currentProductSettings.Dispose();
+				            currentProductUpdate.Dispose();
 				        }
 				    }
 				    else
 				    {
 				        Logging.Info(String.Format(CultureInfo.InvariantCulture, "Skipping product {0} because it is set to manual mode checking only!!", currentProductSettings.ProductName));
+				        currentProductSettings.Dispose();
+				        currentProductUpdate.Dispose();
 				    }
 				}
 			}

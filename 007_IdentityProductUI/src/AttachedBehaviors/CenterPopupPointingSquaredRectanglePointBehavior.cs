@@ -23,7 +23,12 @@ namespace Identity.Product.UI.AttachedBehaviors
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
         {
             // The popup is looked up on Loaded rather than in OnAttached, because the logical
-            // parent chain is not yet complete when the behavior attaches.
+            // parent chain is not yet complete when the behavior attaches. Loaded comes again each
+            // time the popup opens, so the earlier subscription is dropped first.
+            if (_parentPopup != null)
+            {
+                _parentPopup.Opened -= OnParentPopupOpened;
+            }
             _parentPopup = AssociatedObject.FindLogicalAncestor<Popup>();
             if (_parentPopup != null)
             {

@@ -72,7 +72,7 @@ namespace Identity.Product.UI.AttachedBehaviors
                     AssociatedObject.CaretIndex--;
                 }
             }
-            else if (e.Key == Key.Delete)
+            else if (e.Key == Key.Delete && !textSelected)
             {
                 int caretIndex = AssociatedObject.CaretIndex;
                 if (caretIndex < AssociatedObject.Text.Length && AssociatedObject.Text[caretIndex] == '-')

@@ -38,10 +38,19 @@ namespace Identity.Product.UI.AttachedBehaviors
 
         private void ClipImage(object? sender, EventArgs? e)
         {
+            if (AssociatedObject == null)
+            {
+                // Enabled was set before the behavior was attached; SizeChanged clips it later.
+                return;
+            }
             if (!Enabled)
             {
-                // Resetting the cached size makes re-enabling redraw the clip; the clip already
-                // set is not removed.
+                // The clip this behavior set is removed, and resetting the cached size makes
+                // re-enabling redraw it.
+                if (_lastUsedWidth >= 0)
+                {
+                    AssociatedObject.Clip = null;
+                }
                 _lastUsedWidth = _lastUsedHeight = -1;
                 return;
             }

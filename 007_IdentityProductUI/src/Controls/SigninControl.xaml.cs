@@ -67,13 +67,16 @@ namespace Identity.Product.UI.Controls
         #endregion
         #region Helpers
 		/// <summary>
-		/// Clears the static reference so an unloaded control is not held or updated. Detaching the
-		/// handler means a reload will not clear it again.
+		/// Clears the static reference, when it is still this control, so an unloaded control is not
+		/// held or updated. Detaching the handler means a reload will not clear it again.
 		/// </summary>
 		private void SignInControl_Unloaded(object sender, RoutedEventArgs e)
 		{
 			this.Unloaded -= SignInControl_Unloaded;
-			GlobalSignInControl = null;
+			if (GlobalSignInControl == this)
+			{
+				GlobalSignInControl = null;
+			}
 		}
         #endregion
     }

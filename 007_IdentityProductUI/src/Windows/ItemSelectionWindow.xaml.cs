@@ -81,7 +81,8 @@ namespace Identity.Product.UI.Windows
         {
             // Cleared so callers reading SelectedItem after Cancel never see an earlier pick.
             SelectedItem = string.Empty;
-            DialogResult = false;
+            // DialogResult can only be set on a window shown with ShowDialog.
+            if (_shownModal) DialogResult = false;
             Close();
         }
 
@@ -89,7 +90,7 @@ namespace Identity.Product.UI.Windows
         {
             // Continue with nothing picked closes the dialog but reports false, the same as
             // Cancel.
-            DialogResult = !string.IsNullOrEmpty(SelectedItem);
+            if (_shownModal) DialogResult = !string.IsNullOrEmpty(SelectedItem);
             Close();
         }
 
@@ -107,8 +108,10 @@ namespace Identity.Product.UI.Windows
             ((ItemSelectionViewModel) ViewModel).NeedHelpCommand.Execute(this);
         }
         #endregion
+        private bool _shownModal;
         public bool ShowModal()
         {
+            _shownModal = true;
             // ShowDialog returns null only in unusual cases; that is treated as false.
             return ShowDialog() ?? default;
         }

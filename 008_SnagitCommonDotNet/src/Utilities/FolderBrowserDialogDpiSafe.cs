@@ -43,10 +43,14 @@ namespace SnagitCommonDotNet.Utilities
             _folderBrowserDialog.ShowNewFolderButton = ShowNewFolderButton;
             _folderBrowserDialog.RootFolder = RootFolder;
             _folderBrowserDialog.Description = Description;
+            _folderBrowserDialog.SelectedPath = SelectedPath;
 
             var result = _folderBrowserDialog.ShowDialog();
-            // Copied back on every result, Cancel included.
-            SelectedPath = _folderBrowserDialog.SelectedPath;
+            // Copied back only when the user picked a folder; Cancel keeps the caller's path.
+            if (result == DialogResult.OK)
+            {
+                SelectedPath = _folderBrowserDialog.SelectedPath;
+            }
             
             context.PopContext();
             return result;

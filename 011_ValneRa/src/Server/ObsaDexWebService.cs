@@ -101,14 +101,13 @@ namespace ValneRa.Server
             // When the app setting is absent, the staging endpoint is used.
             var url = ConfigurationManager.AppSettings["torrotro_webservice"] ?? "https://updaterstage.vendor-host.example/update_deploy/Updates.asmx";
 
-            using (var svc = new TorroTroWebService())
-            {
-                svc.Url = url;
+            // The caller disposes the proxy.
+            var svc = new TorroTroWebService();
+            svc.Url = url;
 
-                // A Timeout of -1 means the call waits indefinitely.
-                svc.Timeout = -1; // always wait for reply; never timeout
-                return svc;
-            }
+            // A Timeout of -1 means the call waits indefinitely.
+            svc.Timeout = -1; // always wait for reply; never timeout
+            return svc;
         }
     }
 }

@@ -125,7 +125,7 @@ namespace ValneRa.StateClasses
 	    private static System.Collections.Generic.IEnumerable<Version> InstalledDotNetVersions()
 		{
 			var installedVersions = new Collection<Version>();
-            RegistryKey installedVersionsInfo = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP");
+            using RegistryKey installedVersionsInfo = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP");
 
 			if (installedVersionsInfo != null)
 			{
@@ -135,14 +135,14 @@ namespace ValneRa.StateClasses
 					GetDotNetVersion(installedVersionsInfo.OpenSubKey(subVersionName), subVersionName, installedVersions);
 
 					//There also should be a Client 
-					var subKey = installedVersionsInfo.OpenSubKey(subVersionName);
+					using var subKey = installedVersionsInfo.OpenSubKey(subVersionName);
                     if (subKey != null)
                     {
                         GetDotNetVersion(subKey.OpenSubKey("Client"), subVersionName, installedVersions);
                     }
 
 					//and a full subkey for each version installed
-					var regKey = installedVersionsInfo.OpenSubKey(subVersionName);
+					using var regKey = installedVersionsInfo.OpenSubKey(subVersionName);
 					if (regKey != null)
 					{
 						GetDotNetVersion(regKey.OpenSubKey("Full"), subVersionName, installedVersions);
@@ -154,6 +154,8 @@ namespace ValneRa.StateClasses
 
 		private static void GetDotNetVersion(RegistryKey parentKey, string subVersionName, Collection<Version> versions)
 		{
+			// The key opened for this call is released here.
+			using var key = parentKey;
 			if (parentKey != null)
 			{
 				if (Convert.ToString(parentKey.GetValue("Install"), CultureInfo.InvariantCulture) == "1")

@@ -148,9 +148,8 @@ namespace ValneRa.StateClasses
                 string pathToExecutable = null;
                 string arguments = String.Empty;
 
-                // The extension is compared case-sensitively, so ".EXE" or ".MSI" fall to the
-                // default and count as invalid media.
-                switch (Path.GetExtension(this.ProductUpdate.LocalFilePath))
+                // The extension is compared in lower case, so ".EXE" or ".MSI" install as well.
+                switch (Path.GetExtension(this.ProductUpdate.LocalFilePath).ToLowerInvariant())
                 {
                     case ".exe":
                         pathToExecutable = this.ProductUpdate.LocalFilePath;
@@ -199,9 +198,9 @@ namespace ValneRa.StateClasses
             }
             catch (Exception ex)
             {
-                // Used detects cancel button of UAC prompt
+                // Used detects cancel button of UAC prompt (ERROR_CANCELLED, whatever the language)
                 // we want to ignore cancels or any other windows error in this case.
-                if (ex.Message.Contains("The operation was canceled by the user"))
+                if (ex is System.ComponentModel.Win32Exception win32 && win32.NativeErrorCode == 1223)
                 {
                     // 99 is a local code for a cancelled elevation prompt. It leaves the update
                     // ready to install rather than failed.

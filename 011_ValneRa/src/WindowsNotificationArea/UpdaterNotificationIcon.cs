@@ -53,7 +53,11 @@ namespace ValneRa.WindowsNotificationArea
 		public void DisplayBalloonText(string message, int millisecondsToDisplay, bool waitForClose) 
 		{
 			if (_windowsNotificationIcon != null)
+			{
+				// Disposing the NotifyIcon leaves its Icon to be freed here.
+				_windowsNotificationIcon.Icon?.Dispose();
 				_windowsNotificationIcon.Dispose();
+			}
 
 			_windowsNotificationIcon = new NotifyIcon();
 		    var iconLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
@@ -82,7 +86,7 @@ namespace ValneRa.WindowsNotificationArea
 		{
 			try
 			{
-				var RegShowToast = Registry.CurrentUser.OpenSubKey(
+				using var RegShowToast = Registry.CurrentUser.OpenSubKey(
 					   @"Software\Microsoft\Windows\CurrentVersion\PushNotifications");
 				if (RegShowToast != null)
 				{
@@ -138,7 +142,10 @@ namespace ValneRa.WindowsNotificationArea
 				if (disposing)
 				{
 					if (_windowsNotificationIcon != null)
+					{
+						_windowsNotificationIcon.Icon?.Dispose();
 						_windowsNotificationIcon.Dispose();
+					}
 				}
 
 			}

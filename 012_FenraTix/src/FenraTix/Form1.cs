@@ -82,8 +82,8 @@ namespace FenraTix
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
             //Only close if we're restarting
-            // Or if the user chose never to restart
-            if (!restarting && !neverRestart)
+            // Or if the user chose never to restart, or Windows is logging off or shutting down
+            if (!restarting && !neverRestart && e.CloseReason != CloseReason.WindowsShutDown)
             {
                 // Cancelling keeps the dialog alive for later reminders, so set restarting or
                 // neverRestart before calling Close.

@@ -51,6 +51,11 @@ namespace ObsaDex.Tests.FenraTix
             Assert.False(form.IsDisposed);
             Assert.True(form.Visible);
 
+            // A logoff or shutdown is let through.
+            var shutdown = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
+            typeof(Form).GetMethod("OnFormClosing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { shutdown });
+            Assert.False(shutdown.Cancel);
+
             var output = new StringWriter();
             var console = Console.Out;
             Console.SetOut(output);

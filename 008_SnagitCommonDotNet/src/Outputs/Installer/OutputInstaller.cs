@@ -76,12 +76,14 @@ namespace SnagitCommonDotNet.Outputs.Installer
             lock(_queueLock)
             {
                 _queuedOutputs.Enqueue(new OutputInstallParameters(packageFilePath, forceInstallOverExisting, showUI));
-            }
 
-            if (_installationThread == null || !_installationThread.IsAlive)
-            {
-                _installationThread = new Thread(InstallQueuedOutputs);
-                _installationThread.Start();
+                // Under the lock, so a worker that has just found the queue empty has already let
+                // go of the field.
+                if (_installationThread == null || !_installationThread.IsAlive)
+                {
+                    _installationThread = new Thread(InstallQueuedOutputs);
+                    _installationThread.Start();
+                }
             }
         }
 
@@ -98,6 +100,7 @@ namespace SnagitCommonDotNet.Outputs.Installer
                     }
                     else
                     {
+                        _installationThread = null;
                         break;
                     }
                 }
@@ -128,6 +131,7 @@ namespace SnagitCommonDotNet.Outputs.Installer
                 var metadataReader = new PluginMetadataReader(unzippedPackage);
                 if (!_utils.CheckPluginDllsSignatures(packageFilePath, showUI, metadataReader, out pluginId))
                 {
+                    _directory.DeleteIfExists(unzippedPackage);
                     return;
                 }
             }

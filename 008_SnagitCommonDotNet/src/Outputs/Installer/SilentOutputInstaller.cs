@@ -81,6 +81,7 @@ namespace SnagitCommonDotNet.Outputs.Installer
                 var metadataReader = new PluginMetadataReader(unzippedPackage);
                 if (!_utils.CheckPluginDllsSignatures(packageFilePath, false, metadataReader, out pluginId))
                 {
+                    _directory.DeleteIfExists(unzippedPackage);
                     return;
                 }
             }

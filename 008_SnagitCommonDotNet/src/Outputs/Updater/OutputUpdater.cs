@@ -70,7 +70,16 @@ namespace SnagitCommonDotNet.Outputs.Updater
                         };
                         _outputInstaller.InstallationComplete += onComplete;
 
-                        _outputInstaller.InstallOutput(packageFile, false);
+                        try
+                        {
+                            _outputInstaller.InstallOutput(packageFile, false);
+                        }
+                        catch
+                        {
+                            _outputInstaller.InstallationComplete -= onComplete;
+                            System.IO.File.Delete(packageFile);
+                            throw;
+                        }
                         return;
                     }
                 }
