@@ -13,8 +13,8 @@ namespace Library.WindowsSearch
 
         public OleDbCommand Query(string sql)
         {
-            // The connection opens once, on first use; if opening fails it stays null and every
-            // query returns null.
+            // The connection opens once, on first use; if opening fails the query throws and the
+            // next one tries again.
             var con = _oleDBConnection.Value;
             if (con == null)
             {
@@ -35,9 +35,9 @@ namespace Library.WindowsSearch
             catch (System.Exception)
             {
                 connection?.Dispose();
-                connection = null;
+                throw;
             }
             return connection;
-        });
+        }, System.Threading.LazyThreadSafetyMode.PublicationOnly);
     }
 }
