@@ -43,7 +43,7 @@ namespace ValneRa.StateClasses
 			if (updateData.DownloadLink != null && !string.IsNullOrEmpty(updateData.DownloadLink.Trim()))
 			{
 				ProductUpdate.DownloadUrl = new Uri(updateData.DownloadLink);
-				var fileName = Path.GetFileName(updateData.DownloadLink);
+				var fileName = Path.GetFileName(ProductUpdate.DownloadUrl.LocalPath);
 				if (fileName != null)
 					ProductUpdate.LocalFilePath = Path.Combine(GetInstallerDownloadFolder(), fileName);
 			}

@@ -101,6 +101,11 @@ namespace ObsaDex.Tests.ValneRa
             Assert.Equal("", (string)Product("Demo").Element("Message"));
             Assert.Equal("Check", (string)Product("Demo").Element("CurrentStatus"));
             Assert.DoesNotContain("IterateThroughTheStates", File.ReadAllText(log));
+
+            // A signed link carries a query after the file name.
+            File.WriteAllText(Path.Combine(served, "updates.json"),
+                $"[{{\"product\":\"Demo\",\"nextVersion\":\"1.1.0\",\"file\":\"DemoSetup.exe\",\"downloadLink\":\"{server.BaseUrl}files/DemoSetup.exe?sig=1\"}}]");
+            Assert.Contains("msiexec SOLVOFEN_INSTALLEDVIAUPDATER=1", Updater("Demo 1.0.0 install").Output);
         }
 
         [Fact]
