@@ -85,10 +85,9 @@ namespace ValneRa.StateClasses
 
             if (this.ProductSetting.IsProductRunning())
             {
-                // Only the first executable in ProgramExePaths is waited on. The result replaces
-                // ForceInstall, so even a forced install does not go ahead while that process
-                // keeps running.
-                doInstall = WaitForProcessToExit(this.ProductSetting.ProgramExePaths.ElementAt(0));
+                // Only the first executable in ProgramExePaths is waited on. A forced install does
+                // not go ahead while that process keeps running, and an unforced one still asks.
+                doInstall = WaitForProcessToExit(this.ProductSetting.ProgramExePaths.ElementAt(0)) && this.ForceInstall;
             }
 
             this._windowsNotificationIcon = new UpdaterNotificationIcon(this.ProductSetting);
