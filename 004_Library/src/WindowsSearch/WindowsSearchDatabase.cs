@@ -16,10 +16,6 @@ namespace Library.WindowsSearch
             // The connection opens once, on first use; if opening fails the query throws and the
             // next one tries again.
             var con = _oleDBConnection.Value;
-            if (con == null)
-            {
-                return null;
-            }
             var command = new OleDbCommand(sql, con);
             return command;
         }
