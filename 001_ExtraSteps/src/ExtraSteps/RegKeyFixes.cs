@@ -14,13 +14,13 @@ namespace ExtraSteps
             // Writing to ClassesRoot needs administrator rights; a failure here is not caught and
             // ends the program with an exception.
             var classesRoot = Registry.ClassesRoot;
-            using var softwareObsadexKey = classesRoot.CreateSubKey(@"obsadexsnagit");
-            softwareObsadexKey.SetValue(string.Empty, @"URL:Snagit Protocol");
-            softwareObsadexKey.SetValue(@"URL Protocol", string.Empty);
-            using var subCompany = softwareObsadexKey.CreateSubKey("DefaultIcon");
+            using var protocolKey = classesRoot.CreateSubKey(@"obsadexsnagit");
+            protocolKey.SetValue(string.Empty, @"URL:Snagit Protocol");
+            protocolKey.SetValue(@"URL Protocol", string.Empty);
+            using var defaultIconKey = protocolKey.CreateSubKey("DefaultIcon");
             // installDir is used as given; a trailing backslash produces a doubled separator in
             // the path.
-            subCompany.SetValue(string.Empty, $@"{installDir}\SnagitEditor.exe");
+            defaultIconKey.SetValue(string.Empty, $@"{installDir}\SnagitEditor.exe");
             // Quoting both the executable path and %1 keeps paths and URLs with spaces as single
             // arguments.
             using var commandKey = classesRoot.CreateSubKey(@"obsadexsnagit\Shell\open\command");
