@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using IIoPath = System.IO.Path;
 
 namespace ObsaDex.MobileConnect
 {
@@ -44,13 +43,13 @@ namespace ObsaDex.MobileConnect
             for (var i = 1; i <= MaxLogFileCount; i++)
             {
                 var possibleFileName = $"{applicationName}_Requests{i}.log";
-                var possibleLogFile = IIoPath.Combine(_logPath, possibleFileName);
+                var possibleLogFile = Path.Combine(_logPath, possibleFileName);
                 if (!_fileSystem.FileExists(possibleLogFile))
                 {
                     // Example: i = 3, count 9 gives 4; i = 9 gives 1.
                     var staleFileNumber = (i % MaxLogFileCount) + 1;
                     var staleFileName = $"{applicationName}_Requests{staleFileNumber}.log";
-                    _fileSystem.DeleteFile(IIoPath.Combine(_logPath, staleFileName));
+                    _fileSystem.DeleteFile(Path.Combine(_logPath, staleFileName));
                     return possibleFileName;
                 }
                 if (_fileSystem.GetFileLength(possibleLogFile) < LogFileMaxSize)
@@ -64,7 +63,7 @@ namespace ObsaDex.MobileConnect
 
         private static string GetLogPath()
         {
-            return IIoPath.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ObsaDex\\SOLVOFENConnect\\Logs");
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ObsaDex\\SOLVOFENConnect\\Logs");
         }
 
         public void Write(string dataToLog)
@@ -88,7 +87,7 @@ namespace ObsaDex.MobileConnect
         private void AppendToLogFile(string data)
         {
             var now = DateTime.Now;
-            var logFile = IIoPath.Combine(_logPath, _logFileName);
+            var logFile = Path.Combine(_logPath, _logFileName);
             var formattedData = $"[{now.ToShortDateString()} {now.ToLongTimeString()}] {data}{Environment.NewLine}";
             // An IOException, such as the file being locked, drops this line instead of stopping
             // the worker.
