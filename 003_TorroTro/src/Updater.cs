@@ -276,16 +276,16 @@ namespace TorroTro
             CleanupDownloadApi();
             DownloadWrapper = DownloadWrapperFactoryImpl.CreateDownloadWrapper();
 
-            DownloadWrapper.DownloadFinished += new EventHandler(HandleDownloadFinished);
-            DownloadWrapper.DownloadErrorOccurred += new EventHandler<DownloadErrorArgs>(HandleDownloadError);
+            DownloadWrapper.DownloadFinished += HandleDownloadFinished;
+            DownloadWrapper.DownloadErrorOccurred += HandleDownloadError;
         }
 
         private void CleanupDownloadApi()
         {
             if (DownloadWrapper != null)
             {
-                DownloadWrapper.DownloadFinished -= new EventHandler(HandleDownloadFinished);
-                DownloadWrapper.DownloadErrorOccurred -= new EventHandler<DownloadErrorArgs>(HandleDownloadError);
+                DownloadWrapper.DownloadFinished -= HandleDownloadFinished;
+                DownloadWrapper.DownloadErrorOccurred -= HandleDownloadError;
                 DownloadWrapper = null;
             }
         }

@@ -4,7 +4,6 @@ using System.Net.Http.Headers;
 using ObsaDex.Api.Common;
 using TorroTro.Utilities;
 using ObsaDex.Api.UpdaterApi;
-using ObsaDex.CloudServices.OAuthAccessTokenProvider;
 
 namespace TorroTro.CheckForUpdates
 {
@@ -27,7 +26,7 @@ namespace TorroTro.CheckForUpdates
 
             // The API client gets no OAuth token provider, and a new HttpClient is created on
             // every call.
-            return new RestCheckForUpdatesWrapper(new DotNetRegistryReader(), new ProductRuntimeContext(), new UpdaterApiClient(new UpdaterApiConfiguration((IOauth2AccessTokenProvider)null), new HttpClient()) { BaseUrl = serverUri.ToString() });
+            return new RestCheckForUpdatesWrapper(new DotNetRegistryReader(), new ProductRuntimeContext(), new UpdaterApiClient(new UpdaterApiConfiguration(null), new HttpClient()) { BaseUrl = serverUri.ToString() });
         }
 	}
 }

@@ -45,17 +45,15 @@ namespace TorroTro.CheckForUpdates
             var currentCultureInfo = System.Globalization.CultureInfo.CurrentUICulture;
             
             XNamespace soapNameSpace = "http://schemas.xmlsoap.org/soap/envelope/";
-            XNamespace localHostNameSpace = "http://localhost/TorroTro";
+            XNamespace torroTroNamespace = "http://localhost/TorroTro";
             
-            var soapElements = new XElement(soapNameSpace + "Envelope", new XAttribute(XNamespace.Xmlns + "xsi", "http://www.w3.org/2001/XMLSchema-instance"), new XAttribute(XNamespace.Xmlns + "xsd", "http://www.w3.org/2001/XMLSchema"), new XAttribute(XNamespace.Xmlns + "soap", "http://schemas.xmlsoap.org/soap/envelope/"), new XElement(soapNameSpace + "Body", new XElement(localHostNameSpace + "CheckForUpdates", new XElement(localHostNameSpace + "product", productInfo.Product),
-                new XElement(localHostNameSpace + "currentVersion", $"{productInfo.CurrentVersion.Major}.{productInfo.CurrentVersion.Minor}.{productInfo.CurrentVersion.Build}"),
-                new XElement(localHostNameSpace + "language", currentCultureInfo.ThreeLetterWindowsLanguageName),
-                new XElement(localHostNameSpace + "keyType"), new XElement(localHostNameSpace + "key"),
-                new XElement(localHostNameSpace + "os", Environment.OSVersion.Version),
-                new XElement(localHostNameSpace + "dotNet", _dotNetRegistryReader.GetHighestDotNetVersion()), new XElement(localHostNameSpace + "processor"), new XElement(localHostNameSpace + "bitness", IntPtr.Size == 8 ? "64" : "32"),
-                new XElement(localHostNameSpace + "KeyVersion", "0"))));
-
-            return soapElements;
+            return new XElement(soapNameSpace + "Envelope", new XAttribute(XNamespace.Xmlns + "xsi", "http://www.w3.org/2001/XMLSchema-instance"), new XAttribute(XNamespace.Xmlns + "xsd", "http://www.w3.org/2001/XMLSchema"), new XAttribute(XNamespace.Xmlns + "soap", "http://schemas.xmlsoap.org/soap/envelope/"), new XElement(soapNameSpace + "Body", new XElement(torroTroNamespace + "CheckForUpdates", new XElement(torroTroNamespace + "product", productInfo.Product),
+                new XElement(torroTroNamespace + "currentVersion", $"{productInfo.CurrentVersion.Major}.{productInfo.CurrentVersion.Minor}.{productInfo.CurrentVersion.Build}"),
+                new XElement(torroTroNamespace + "language", currentCultureInfo.ThreeLetterWindowsLanguageName),
+                new XElement(torroTroNamespace + "keyType"), new XElement(torroTroNamespace + "key"),
+                new XElement(torroTroNamespace + "os", Environment.OSVersion.Version),
+                new XElement(torroTroNamespace + "dotNet", _dotNetRegistryReader.GetHighestDotNetVersion()), new XElement(torroTroNamespace + "processor"), new XElement(torroTroNamespace + "bitness", IntPtr.Size == 8 ? "64" : "32"),
+                new XElement(torroTroNamespace + "KeyVersion", "0"))));
         }
         internal async Task<HttpResponseMessage> GetHttpRequestUpdateResponseMessage(ProductInfo productInfo, CancellationToken cancellationToken, Uri serverUri)
         {

@@ -21,7 +21,7 @@ namespace TorroTro.CheckForUpdates
 				var updateResponse = XDocument.Parse(xmlString);
 				// Elements are matched only within this namespace; elements outside it are
 				// ignored.
-				var xmlns = (XNamespace)"http://localhost/TorroTro";
+				XNamespace xmlns = "http://localhost/TorroTro";
 				Version.TryParse(updateResponse.Descendants(xmlns + "NextVersion").FirstOrDefault()?.Value, out Version nextVersion);
 				Uri.TryCreate(updateResponse.Descendants(xmlns + "DownloadLink").FirstOrDefault()?.Value, UriKind.Absolute, out Uri downloadLink);
 				Uri.TryCreate(updateResponse.Descendants(xmlns + "InfoLink").FirstOrDefault()?.Value, UriKind.Absolute, out Uri releaseNotesUrl);

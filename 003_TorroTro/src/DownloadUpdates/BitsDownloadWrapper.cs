@@ -20,7 +20,7 @@ namespace TorroTro.DownloadUpdates
         internal BitsDownloadWrapper()
         {
             Manager = new BitsManager();
-            Manager.DownloadStateChanged += new EventHandler<DownloadStateArgs>(HandleDownloadStateChanged);
+            Manager.DownloadStateChanged += HandleDownloadStateChanged;
         }
 
         public event EventHandler DownloadFinished;
@@ -106,7 +106,7 @@ namespace TorroTro.DownloadUpdates
             {
                 if (disposing)
                 {
-                    Manager.DownloadStateChanged -= new EventHandler<DownloadStateArgs>(HandleDownloadStateChanged);
+                    Manager.DownloadStateChanged -= HandleDownloadStateChanged;
                 }
                 disposedValue = true;
             }
