@@ -108,8 +108,7 @@ namespace Library.LibraryLocation
             if (!String.IsNullOrEmpty(fullFilePath))
             {
                 // The whole file content is returned as the path, without trimming.
-                string text = _fileAccessor.ReadAllText(fullFilePath);
-                return text;
+                return _fileAccessor.ReadAllText(fullFilePath);
             }
             
             return String.Empty;

@@ -167,7 +167,7 @@ namespace Library.LibraryLocation
 
          // The dialog returns true only on confirm. If nothing is marked selected, the local
          // location is used.
-         return _ui.ShowLibraryLocationDialog(_viewModel, showWarning) == true ? _viewModel.GetSelectedLocation() ?? _viewModel.LocalLocation : null;
+         return _ui.ShowLibraryLocationDialog(_viewModel, showWarning) ? _viewModel.GetSelectedLocation() ?? _viewModel.LocalLocation : null;
       }
 
       private void TrackLocationSelection(LocationType locationType, string locationDir)

@@ -23,7 +23,6 @@ namespace Library.WindowsSearch
         // Method for when we want to know if the library has any records even if none are returned
         public async Task<bool> GetLibraryHasRecordsAsync(string searchKeywords, ISearchCriteria searchCriteria, CancellationToken cancellationToken, bool isInterop)
         {
-            var result = new LibraryItemViewModelCollection();
             // Only the first row with a non-null item URL matters, so the loop returns as soon as
             // one is seen; every other outcome yields false.
             if (_libraryStore.Status != LibraryStoreStatus.NotInitialized)
@@ -138,13 +137,13 @@ namespace Library.WindowsSearch
                                 var videoWidth = -1;
                                 if (!reader.IsDBNull(columnVideoWidth))
                                 {
-                                    videoWidth = (int)reader.GetInt32(columnVideoWidth);
+                                    videoWidth = reader.GetInt32(columnVideoWidth);
                                 }
 
                                 var videoHeight = -1;
                                 if (!reader.IsDBNull(columnVideoHeight))
                                 {
-                                    videoHeight = (int)reader.GetInt32(columnVideoHeight);
+                                    videoHeight = reader.GetInt32(columnVideoHeight);
                                 }
 
                                 var item = new LibraryItemViewModel(file, timeStampCreated, timeStampModified, fileSize, duration, videoWidth, videoHeight);
@@ -235,9 +234,9 @@ namespace Library.WindowsSearch
                 FileType[] fileTypes = null;
                 // Only media-type criteria name extensions to look for; other criteria, including
                 // null, leave the index results alone.
-                if (searchCriteria is IMediaTypeSearchCriteria)
+                if (searchCriteria is IMediaTypeSearchCriteria mediaTypeSearchCriteria)
                 {
-                    fileTypes = ((IMediaTypeSearchCriteria)searchCriteria).FileTypes;
+                    fileTypes = mediaTypeSearchCriteria.FileTypes;
                 }
                 else
                 {

@@ -104,7 +104,7 @@ namespace Library.WindowsSearch
                                             if (!monthsDict.TryGetValue((year, month), out monthItem))
                                             {
                                                 monthItem = new MonthItemViewModel(year, month);
-                                                yearItem.Children.AddSorted(monthItem);;
+                                                yearItem.Children.AddSorted(monthItem);
                                                 monthsDict[(year, month)] = monthItem;
                                             }
                                             monthItem.Count++;

@@ -19,12 +19,12 @@ namespace Library.WindowsSearch
             if (WindowsSearchService.IsRunning())
             {
                 // Creates the Windows Search manager COM object from its class id.
-                var sp = (Microsoft.Search.Interop.CSearchManager)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("7D096C5F-AC08-4F1F-BEB7-5C22C517CE39")));
+                var searchManager = (Microsoft.Search.Interop.CSearchManager)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("7D096C5F-AC08-4F1F-BEB7-5C22C517CE39")));
                 try
                 {
                     // A fresh crawl-scope manager is fetched for each call, and only while the
                     // search service runs.
-                    var catalog = sp.GetCatalog("SystemIndex");
+                    var catalog = searchManager.GetCatalog("SystemIndex");
                     _crawlScopeManager = catalog.GetCrawlScopeManager();
                     return _crawlScopeManager != null;
                 }

@@ -107,7 +107,7 @@ namespace Library.WindowsSearch
 
         public static string BuildFileTypeString(FileType[] fileTypes)
         {
-            const string Query = "SYSTEM.FILEEXTENSION";
+            const string Query = Properties.FileExtension;
             const string Or = " OR ";
 
             var sql = "";
@@ -131,7 +131,7 @@ namespace Library.WindowsSearch
 
         public static string BuildDirectoryString(string directory)
         {
-            const string Query = "DIRECTORY";
+            const string Query = QueryConstants.Directory;
 
             return $@"{Query}={SqlString(directory)}";
         }

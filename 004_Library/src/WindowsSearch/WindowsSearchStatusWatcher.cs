@@ -279,10 +279,10 @@ namespace Library.WindowsSearch
         
         internal void OverrideStoreStatusCatchAll(ref LibraryStoreStatus newStatus, ref LibraryStoreStatusDetail newStatusDetail)
         {
-            var currentStoreStatus = (newStatus == LibraryStoreStatus.EnabledFullFunctionality) &&
+            var shouldCheckFileTypes = (newStatus == LibraryStoreStatus.EnabledFullFunctionality) &&
                                      (newStatusDetail == LibraryStoreStatusDetail.EnabledFullFeatures) &&
                                      _fileTypesToCheck.Any();
-            if (currentStoreStatus)
+            if (shouldCheckFileTypes)
             {
                 // A default token is never cancelled, so WaitAll blocks until every query
                 // finishes.
@@ -299,7 +299,7 @@ namespace Library.WindowsSearch
                 Task.WaitAll(tasks, cancellationToken);
                 // A faulted query task makes Result throw here, and the tick's catch then reports
                 // the service as disabled.
-                var failed = checkTypesWithCount.Any(item => item.Item2.Result == false);
+                var failed = checkTypesWithCount.Any(item => !item.Item2.Result);
                 if (failed)
                 {
                     newStatusDetail = LibraryStoreStatusDetail.IndeterminateOther;
@@ -411,7 +411,7 @@ namespace Library.WindowsSearch
         protected virtual void Dispose(bool disposing)
         {
             //Double Dispose safe, called from Dispose.
-            if (disposing == true)
+            if (disposing)
             {
                 //Need to stop the background thread on dispose
                 StopBackgroundThread();

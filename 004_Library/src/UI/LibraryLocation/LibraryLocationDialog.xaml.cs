@@ -22,7 +22,7 @@ namespace Library.UI.LibraryLocation
         {
             // When a warning is required, the user must confirm with Yes. Any other answer leaves
             // the dialog open.
-            if (_showWarning == true)
+            if (_showWarning)
             {
                 if (MessageBox.Show(SnagitCommonDotNetRes.Resources.MissingLibraryAreYouSureText,
                         SnagitCommonDotNetRes.Resources.IDS_ERROR_TITLE,

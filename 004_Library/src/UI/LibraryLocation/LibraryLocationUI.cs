@@ -38,13 +38,13 @@ namespace Library.UI.LibraryLocation
             // There are four cases. Missing drive with moving disabled offers only Quit. Missing
             // drive offers Quit or Choose. Missing folder with moving disabled offers Recreate or
             // Quit. Missing folder offers all three.
-            if ((missingDrive & movingDisabled) == true)
+            if (missingDrive && movingDisabled)
             {
                 var message = string.Format(SnagitCommonDotNetRes.Resources.MissingLibraryMissingDriveNoMoveBodyText, currentLocation);
                 customMessageBox = new CustomMessageBox(message, SnagitCommonDotNetRes.Resources.SnagitLibraryDialogTitle, SnagitCommonDotNetRes.Resources.MissingLibraryHeaderText, CustomMessageBoxIconType.Exclamation);
                 customMessageBox.AddButton(SnagitCommonDotNetRes.Resources.MissingLibraryQuitSnagitButtonText, QuitButtonId, false, true);
             }
-            else if (missingDrive == true)
+            else if (missingDrive)
             {
                 var message = string.Format(SnagitCommonDotNetRes.Resources.MissingLibraryMissingDriveBodyText, currentLocation);
                 customMessageBox = new CustomMessageBox(message, SnagitCommonDotNetRes.Resources.SnagitLibraryDialogTitle, SnagitCommonDotNetRes.Resources.MissingLibraryHeaderText, CustomMessageBoxIconType.Exclamation);
@@ -55,7 +55,7 @@ namespace Library.UI.LibraryLocation
                     _redirect.LaunchHelpRedirect(Redirects.HelpLibraryLocation);
                 });
             }
-            else if (movingDisabled == true)
+            else if (movingDisabled)
             {
                 var message = string.Format(SnagitCommonDotNetRes.Resources.MissingLibraryMissingFolderNoMoveBodyText, currentLocation, SnagitCommonDotNetRes.Resources.MissingLibraryRecreateButtonText,
                     SnagitCommonDotNetRes.Resources.MissingLibraryQuitSnagitButtonText);
