@@ -94,11 +94,11 @@ namespace Identity.Product.Services.Impl.ServerAccess
 				var provider = OAuthObjectFactory.AccessTokenProvider(accessToken, _oauthCredentials, clientFromHttpFactory);
 				var freshAccessToken = (await provider.GetAuthorizationHeadersAsync()).AccessToken;
 				var currentToken = profile.Token;
-				var tempToken = await ConvertAsync(freshAccessToken);
+				var freshToken = await ConvertAsync(freshAccessToken);
 				// The refreshed values are copied into the profile's existing token object rather
 				// than replacing it, so any holder of profile.Token sees the new access and
 				// refresh tokens.
-				currentToken.Copy(tempToken);
+				currentToken.Copy(freshToken);
 				return freshAccessToken;
 			}
 			return accessToken;
@@ -142,7 +142,7 @@ namespace Identity.Product.Services.Impl.ServerAccess
 
 			// Only the first question and answer pair is sent, even when the survey holds several
 			// responses.
-			var trialServeyRequestModel = new TrialSurveyRequestModel()
+			var trialSurveyRequestModel = new TrialSurveyRequestModel()
 			{
 				QuestionText = profile.Survey.SurveyResponses[0].QuestionText,
 				AnswerText = profile.Survey.SurveyResponses[0].AnswerText,
@@ -153,7 +153,7 @@ namespace Identity.Product.Services.Impl.ServerAccess
 			};
 			// ConfigureAwait(false) lets the rest of the method continue off the caller's context;
 			// nothing after it touches UI state.
-			await profileClient.StoreSurveyAsync(trialServeyRequestModel).ConfigureAwait(false);
+			await profileClient.StoreSurveyAsync(trialSurveyRequestModel).ConfigureAwait(false);
 
 			return true;
 		}
