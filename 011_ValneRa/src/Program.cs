@@ -106,9 +106,8 @@ namespace ValneRa
         }
         private static void GetUpdateVersionInfo(out Version installedVersion, out Version alreadyFoundVersion, out Version nextVersion)
         {
-            Version eVersion = null;
             nextVersion = null;
-            installedVersion = alreadyFoundVersion = eVersion;
+            installedVersion = alreadyFoundVersion = null;
 
             using (var curProductSetting = new ProductSettingViewModel(new KeyValuePair<string, string>(_productNameToCheck, _productVersionToCheck)))
             {
@@ -143,7 +142,7 @@ namespace ValneRa
 			if (args == null || args.Count == 0)
 				return false;
 
-            bool isVersionAllreadyInstalled = false;
+            bool isVersionAlreadyInstalled = false;
 		    switch (args[0].ToLower())
 		    {
                 case "checkfornewversion": // there is a Major.Minor.Build.Revision version available for the currently installed version of the product.
@@ -219,10 +218,10 @@ namespace ValneRa
 					foreach (var version in allAvailableVersions)
 					{
 						if (version != args[1]) continue;
-						isVersionAllreadyInstalled = true;
+						isVersionAlreadyInstalled = true;
 						break;
 					}
-					if (!isVersionAllreadyInstalled)
+					if (!isVersionAlreadyInstalled)
 						return false;
 
 					_projectToUpdate = args[0];
@@ -273,12 +272,11 @@ namespace ValneRa
 
         private static void DoneWithTodaysRunClearInfoFromWebService(ProductUpdateViewModel product)
         {
-            var empty = string.Empty;
-            product.FileHashCode = empty;
-            product.NextVersion  = empty;
+            product.FileHashCode = string.Empty;
+            product.NextVersion  = string.Empty;
             product.InfoUrl = null;
             product.DownloadUrl = null;
-            product.LocalFilePath = empty;
+            product.LocalFilePath = string.Empty;
             product.SaveToSettingsFile();
         }
 
@@ -301,7 +299,7 @@ namespace ValneRa
 				        }
 				        else
 				        {
-				            Logging.Info(String.Format(CultureInfo.InvariantCulture, "Skipping Product {0} because... ready to install = {1} or already installed = {2} or next run {3} >= now {4}", currentProductSettings.ProductName, currentProductUpdate.Message == ("Ready To Install") ? "yes" : "no", currentProductUpdate.Message == ("Installed") ? "yes" : "no", currentProductUpdate.NextRun.ToString(CultureInfo.InvariantCulture), DateTime.Now.ToString(CultureInfo.InvariantCulture)));
+				            Logging.Info(String.Format(CultureInfo.InvariantCulture, "Skipping Product {0} because... ready to install = {1} or already installed = {2} or next run {3} >= now {4}", currentProductSettings.ProductName, currentProductUpdate.Message == "Ready To Install" ? "yes" : "no", currentProductUpdate.Message == "Installed" ? "yes" : "no", currentProductUpdate.NextRun.ToString(CultureInfo.InvariantCulture), DateTime.Now.ToString(CultureInfo.InvariantCulture)));
 				            currentProductSettings.Dispose();
 				            currentProductUpdate.Dispose();
 				        }

@@ -25,9 +25,9 @@ namespace ValneRa.Server
             {
                 if (string.IsNullOrEmpty(_updateServer))
                 {
-                    KeyValueConfigurationElement kvc = GetSetting("UpdateServer");
+                    KeyValueConfigurationElement setting = GetSetting("UpdateServer");
 
-                    _updateServer = (kvc == null) ? "RennoRex!ValneRa.Server.ObsaDexWebService" : kvc.Value;
+                    _updateServer = (setting == null) ? "RennoRex!ValneRa.Server.ObsaDexWebService" : setting.Value;
                 }
 
                 return _updateServer;

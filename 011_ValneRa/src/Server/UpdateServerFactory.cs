@@ -21,17 +21,17 @@ namespace ValneRa.Server
                 // config file, not from ConfigurationManager. That value must contain "!" or index
                 // [1] throws. For example, "Asm!ValneRa.Server.MockServer" gives assembly "Asm"
                 // and type "ValneRa.Server.MockServer".
-                string AssemblyName = Settings.UpdateServer.Split('!')[0].Trim();
-                string Namespace = Settings.UpdateServer.Split('!')[1].Trim();
+                string assemblyName = Settings.UpdateServer.Split('!')[0].Trim();
+                string typeName = Settings.UpdateServer.Split('!')[1].Trim();
 
-                Assembly assem = String.IsNullOrEmpty(AssemblyName) ? null : Assembly.Load(AssemblyName);
+                Assembly assembly = String.IsNullOrEmpty(assemblyName) ? null : Assembly.Load(assemblyName);
                 // CreateInstance returns null when the type is not found. The cast throws if the
                 // type does not implement IUpdateServer.
-                IUpdateServer updateServer = (assem == null || string.IsNullOrEmpty(Namespace)) ? null : (IUpdateServer)assem.CreateInstance(Namespace);
+                IUpdateServer updateServer = (assembly == null || string.IsNullOrEmpty(typeName)) ? null : (IUpdateServer)assembly.CreateInstance(typeName);
 
                 if (updateServer == null)
                 {
-                    throw new TypeLoadException($"Unable to load IConnectionStrategy type {Namespace}");
+                    throw new TypeLoadException($"Unable to load IConnectionStrategy type {typeName}");
                 }
                 else
                 {

@@ -51,7 +51,7 @@ namespace ValneRa.StateClasses
             }
             else
             {
-                Logging.Warning($"{string.Format(CultureInfo.InvariantCulture, "Internet Access Not Present")}");
+                Logging.Warning("Internet Access Not Present");
                 UpdateSettingsFile(StatusValue.DownloadFailed, "Internet Access Not Present");
             }
         }

@@ -11,15 +11,15 @@ namespace StateClasses
             Logging.Info("VerifyState.DoWork");
             UpdateSettingsFile(StatusValue.Verifying);
 
-            var alg = Hash.ComputeSHA1Hash(ProductUpdate.LocalFilePath);
-            if (ProductUpdate.FileHashCode == alg)
+            var computedHash = Hash.ComputeSHA1Hash(ProductUpdate.LocalFilePath);
+            if (ProductUpdate.FileHashCode == computedHash)
             {
                 UpdateSettingsFile(StatusValue.ApprovedToInstall);
             }
             else
             {
-                EventLogHelper.WriteTypeEntry(string.Format(CultureInfo.InvariantCulture, "Verification Failed using {0} to check {1} update to {2}", alg, ProductSetting.ProductName, ProductUpdate.NextVersion), System.Diagnostics.EventLogEntryType.Warning);
-                UpdateSettingsFile(StatusValue.VerificationFailed, alg);
+                EventLogHelper.WriteTypeEntry(string.Format(CultureInfo.InvariantCulture, "Verification Failed using {0} to check {1} update to {2}", computedHash, ProductSetting.ProductName, ProductUpdate.NextVersion), System.Diagnostics.EventLogEntryType.Warning);
+                UpdateSettingsFile(StatusValue.VerificationFailed, computedHash);
             }
         }
         #endregion

@@ -86,12 +86,11 @@ namespace ValneRa.WindowsNotificationArea
 		{
 			try
 			{
-				using var RegShowToast = Registry.CurrentUser.OpenSubKey(
+				using var showToastKey = Registry.CurrentUser.OpenSubKey(
 					   @"Software\Microsoft\Windows\CurrentVersion\PushNotifications");
-				if (RegShowToast != null)
+				if (showToastKey != null)
 				{
-					var val = Convert.ToInt32(RegShowToast.GetValue(@"ToastEnabled"), CultureInfo.InvariantCulture) != 0;
-					return  val;
+					return Convert.ToInt32(showToastKey.GetValue(@"ToastEnabled"), CultureInfo.InvariantCulture) != 0;
 				}
 				return true;
 			}
