@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Management;
-using System.Resources;
 using System.Threading;
 using System.Windows.Forms;
 using System.Reflection;
@@ -35,8 +34,6 @@ namespace FenraTix
         {
             InitializeComponent();
 
-            ResourceManager resMan = new ResourceManager("FenraTix.Languages.Resources", Assembly.GetExecutingAssembly());
-
             this.Text = CommonManagedRes.UpdaterClient.WindowTitleText;
 
             RestartComputerHeaderLabel.Text = CommonManagedRes.UpdaterClient.RestartComputerHeaderText;
@@ -63,13 +60,13 @@ namespace FenraTix
             //Set all icons and text strings
             trayIcon.Text = CommonManagedRes.UpdaterClient.WindowTitleText;
             // The icon is read from the executable's folder, e.g. C:\App\FenraTix.exe gives C:\App.
-            string AssemblyDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            trayIcon.Icon = new Icon(Path.Combine(AssemblyDir, "SOLVOFENIcon.ico"));
+            string assemblyDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            trayIcon.Icon = new Icon(Path.Combine(assemblyDir, "SOLVOFENIcon.ico"));
             trayIcon.Visible = true;
 
             //Create the context menu
             contextMenu.MenuItems.Add(CommonManagedRes.UpdaterClient.RestartNowButton);
-            contextMenu.MenuItems[0].Click += new EventHandler(RestartNowContextMenu_Click);
+            contextMenu.MenuItems[0].Click += RestartNowContextMenu_Click;
 
             //Set full context menu
             trayIcon.ContextMenu = contextMenu;
@@ -101,19 +98,19 @@ namespace FenraTix
                 trayIcon.Dispose();
 
             //Execute the restart
-            ManagementClass OperatingSystem = new ManagementClass("Win32_OperatingSystem");
-            OperatingSystem.Get();
+            ManagementClass operatingSystem = new ManagementClass("Win32_OperatingSystem");
+            operatingSystem.Get();
             // Win32Shutdown fails unless the shutdown privilege is enabled on the connection.
-            OperatingSystem.Scope.Options.EnablePrivileges = true;
-            ManagementBaseObject methodParameters = OperatingSystem.GetMethodParameters("Win32Shutdown");
+            operatingSystem.Scope.Options.EnablePrivileges = true;
+            ManagementBaseObject methodParameters = operatingSystem.GetMethodParameters("Win32Shutdown");
             methodParameters["Flags"] = "2"; //"2" corresponds to restart
             methodParameters["Reserved"] = "0";
 
             // Now call the restart on each instance
-            foreach (ManagementObject manObj in OperatingSystem.GetInstances())
+            foreach (ManagementObject instance in operatingSystem.GetInstances())
             {
                 // Invoked on every instance returned; a machine normally has one.
-                manObj.InvokeMethod("Win32Shutdown", methodParameters, null);
+                instance.InvokeMethod("Win32Shutdown", methodParameters, null);
             }
         }
 
@@ -204,8 +201,6 @@ namespace FenraTix
 
         private void RemindMeInComboBox_SelectedValueChanged(object sender, EventArgs e)
         {
-            ResourceManager resMan = new ResourceManager("FenraTix.Languages.Resources", Assembly.GetExecutingAssembly());
-
             // Never disables restarting and relabels the postpone button as a close button, since
             // choosing it ends the dialog.
             switch (RemindMeInComboBox.SelectedIndex)
