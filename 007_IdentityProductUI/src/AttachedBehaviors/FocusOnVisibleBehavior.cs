@@ -12,7 +12,7 @@ namespace Identity.Product.UI.AttachedBehaviors
         protected override void OnAttached()
         {
             // The handler is never removed, so it lives as long as the element does.
-            AssociatedObject.IsVisibleChanged += delegate(object _2, DependencyPropertyChangedEventArgs e)
+            AssociatedObject.IsVisibleChanged += delegate(object sender, DependencyPropertyChangedEventArgs e)
                                               {
                                                   if ((bool)e.NewValue)
                                                   {

@@ -42,7 +42,7 @@ namespace Identity.Product.UI.Controls
 		/// WebView2 events may arrive off the UI thread, so DataContext is read through the
 		/// dispatcher there. A DataContext that is not a ProfileViewModel throws on the cast.
 		/// </summary>
-		private ProfileViewModel _viewModel
+		private ProfileViewModel ViewModel
 		{
 			get
 			{
@@ -81,7 +81,7 @@ namespace Identity.Product.UI.Controls
 		private void WebViewDisplay_NavigationStarting(object sender, CoreWebView2NavigationStartingEventArgs e)
 		{
 			// This will keep the popup open when back from a web view page
-			_viewModel.KeepPopupOpen = true;
+			ViewModel.KeepPopupOpen = true;
 
 			// Pages ask the host for an action by navigating to this scheme; the host part names
 			// the redirect.
@@ -94,31 +94,31 @@ namespace Identity.Product.UI.Controls
 				// Cancelling keeps the web view on its current page while the view model handles
 				// the redirect.
 				e.Cancel = true;
-				_viewModel?.LaunchRedirect(uri.Host);
+				ViewModel?.LaunchRedirect(uri.Host);
 			}
 		}
 
 		private void WebViewDisplay_NavigationCompleted(object sender, CoreWebView2NavigationCompletedEventArgs e)
 		{
 			// Also runs for failed navigations, so the popup is released either way.
-			_viewModel.KeepPopupOpen = false;
+			ViewModel.KeepPopupOpen = false;
 		}
 
 		private void WebViewDisplay_NewWindowRequested(object sender, CoreWebView2NewWindowRequestedEventArgs e)
 		{
 			// new window window expected to open in system browser. close the popup before browser opens
-			_viewModel.IsPopupOpen = false;
+			ViewModel.IsPopupOpen = false;
 		}
 
 		private void Content_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
 		{
 			// This will keep the popup open while mouse is inside of the web view
-			_viewModel.KeepPopupOpen = true;
+			ViewModel.KeepPopupOpen = true;
 		}
 
 		private void Content_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
 		{
-			_viewModel.KeepPopupOpen = false;
+			ViewModel.KeepPopupOpen = false;
 		}
 
 		/// <summary>
@@ -127,8 +127,8 @@ namespace Identity.Product.UI.Controls
 		/// </summary>
 		private void WebViewDisplay_OnWebView2NoConnectionError(object sender, EventArgs e)
 		{
-			_viewModel.HasSubscriptionMessageToShow = false;
-			_viewModel.ShowLicenseInfo = true;
+			ViewModel.HasSubscriptionMessageToShow = false;
+			ViewModel.ShowLicenseInfo = true;
 		}
 
 		#endregion

@@ -76,12 +76,12 @@ namespace Identity.Product.UI.Controls
 			};
 			Storyboard.SetTarget(daysRemainingAnimation, daysLeftControl.DaysLeftArc);
 			Storyboard.SetTargetProperty(daysRemainingAnimation, new PropertyPath(PositionArc.PositionProperty));
-			var testStoryboard = new Storyboard
+			var storyboard = new Storyboard
 			{
 				Children = { daysRemainingAnimation }
 			};
 			// Each call starts a new storyboard; the latest one wins for the Position property.
-			testStoryboard.Begin();
+			storyboard.Begin();
 		}
 		#endregion
 	}

@@ -62,7 +62,7 @@ namespace Identity.Product.UI.Controls
 			// Capping at UpperLimit - 0.01 keeps a full ring from collapsing, since start and end
 			// would meet. E.g. Position 15 of 30 gives 180 + 90 = 270 degrees. UpperLimit 0 gives
 			// a division by zero.
-			double myAngle = 360 * Math.Min(Position, UpperLimit - 0.01) / (double)UpperLimit + 90;
+			double myAngle = 360 * Math.Min(Position, UpperLimit - 0.01) / UpperLimit + 90;
 			Point sweepPoint = PointAtAngle(90);
 			Point endPoint = PointAtAngle(myAngle);
 

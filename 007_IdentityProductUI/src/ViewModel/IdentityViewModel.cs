@@ -75,7 +75,7 @@ namespace Identity.Product.UI.ViewModel
         private ICommand _licenseAttemptToActivateCommand;
         private ICommand _askMeLaterCommand;
         private ICommand _contactSupportCommand;
-        private ICommand _ActivateCommand;
+        private ICommand _activateCommand;
         private ICommand _offlineActivationCommand;
         private ICommand _subscriptionExpiredLearnMoreCommand;
         private ICommand _extendTrialCommand;
@@ -685,7 +685,7 @@ namespace Identity.Product.UI.ViewModel
 
         public ICommand ActivateCommand
         {
-            get { return _ActivateCommand ?? (_ActivateCommand = new DelegateCommand(ActivateWithAccount)); }
+            get { return _activateCommand ?? (_activateCommand = new DelegateCommand(ActivateWithAccount)); }
         }
 
         private void ActivateWithAccount(object obj)

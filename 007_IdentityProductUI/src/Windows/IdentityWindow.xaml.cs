@@ -36,8 +36,8 @@ namespace Identity.Product.UI.Windows
             // that is never closed keeps requerying every second.
             this.StartCommandBindingRefreshTimer();
             // These values are never used; the lines only touch the referenced types.
-            var strTemp = IdentityProductSDK.TemporaryTestString;
-            var blah = new BoolAndConverter();
+            _ = IdentityProductSDK.TemporaryTestString;
+            _ = new BoolAndConverter();
         }
 
         public IntPtr ParentHwnd
@@ -165,7 +165,7 @@ namespace Identity.Product.UI.Windows
             }
 
             _commandBindingRefreshTimer = new DispatcherTimer();
-            _commandBindingRefreshTimer.Tick += new EventHandler(OnCommandBindingRefreshTimer_Tick);
+            _commandBindingRefreshTimer.Tick += OnCommandBindingRefreshTimer_Tick;
             // One second between requeries. Commands added through EditTextBox bindings are not
             // requeried in any other way.
             _commandBindingRefreshTimer.Interval = new TimeSpan(0, 0, 1);
@@ -221,7 +221,7 @@ namespace Identity.Product.UI.Windows
 
             // Go back only when the key view was reached from another view; if the dialog opened
             // on it, cancelling closes the window instead.
-            if (((vm.CurrentViewState) == LicensingUIViewStates.ViewState.EnterKeyViewState) &&
+            if ((vm.CurrentViewState == LicensingUIViewStates.ViewState.EnterKeyViewState) &&
                 (vm.InitialViewState != LicensingUIViewStates.ViewState.EnterKeyViewState))
             {
                 // Cancel back to the select serial view state if we were previously in a different state
