@@ -19,11 +19,11 @@ namespace SnagitCommonDotNet.Behaviors
         protected override void OnAttached()
         {
             // Dependency.DependencyContainer must be set before the element attaches.
-            var dr = Dependency.DependencyContainer.Resolve<IFeatureSwitch>();
+            var featureSwitchService = Dependency.DependencyContainer.Resolve<IFeatureSwitch>();
 
             if (AssociatedObject != null)
             {
-                AssociatedObject.Visibility = dr.IsFeatureEnabled(FeatureSwitch) ? Visibility.Visible : Visibility.Collapsed;
+                AssociatedObject.Visibility = featureSwitchService.IsFeatureEnabled(FeatureSwitch) ? Visibility.Visible : Visibility.Collapsed;
             }
         }
     }

@@ -191,11 +191,11 @@ namespace SnagitCommonDotNet.IUE
             // A marker whose non-empty Name matches an existing one in the same step replaces it,
             // so registering it again does not add a duplicate hole. Markers with an empty Name
             // are always appended.
-            var spotlightMarkerFound = _spotlightMarkerDictionary[spotlightMarker.WalkthroughModeEnum][spotlightMarker.StepIndex]
+            var spotlightMarkerIndex = _spotlightMarkerDictionary[spotlightMarker.WalkthroughModeEnum][spotlightMarker.StepIndex]
                 .FindIndex(sm => sm.Name != string.Empty && sm.Name == spotlightMarker.Name);
-            if (spotlightMarkerFound >= 0)
+            if (spotlightMarkerIndex >= 0)
             {
-                _spotlightMarkerDictionary[spotlightMarker.WalkthroughModeEnum][spotlightMarker.StepIndex][spotlightMarkerFound] = spotlightMarker;
+                _spotlightMarkerDictionary[spotlightMarker.WalkthroughModeEnum][spotlightMarker.StepIndex][spotlightMarkerIndex] = spotlightMarker;
             }
             else
             {

@@ -22,7 +22,7 @@ namespace SnagitCommonDotNet.Utilities
 
         public static IUnityContainer RegisterType<TFrom, TTo>(this IDependencyContainer container, ITypeLifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom
         {
-            return container is SnagitDependencyContainerAdapter q ? q.UnityContainer.RegisterType<TFrom, TTo>(lifetimeManager, injectionMembers) : null;
+            return container is SnagitDependencyContainerAdapter adapter ? adapter.UnityContainer.RegisterType<TFrom, TTo>(lifetimeManager, injectionMembers) : null;
         }
 
         public static IUnityContainer RegisterType<T>(this IDependencyContainer container, ITypeLifetimeManager lifetimeManager = null, params InjectionMember[] injectionMembers)
@@ -30,9 +30,7 @@ namespace SnagitCommonDotNet.Utilities
             // A null lifetime becomes transient, which gives a new instance on every resolve.
             lifetimeManager = lifetimeManager ?? new TransientLifetimeManager();
 
-            IUnityContainer result = (container as SnagitDependencyContainerAdapter)?.UnityContainer.RegisterType<T>(lifetimeManager, injectionMembers);
-
-            return result;
+            return (container as SnagitDependencyContainerAdapter)?.UnityContainer.RegisterType<T>(lifetimeManager, injectionMembers);
         }
 
         public static IUnityContainer RegisterType(this IDependencyContainer container, Type from, Type to, ITypeLifetimeManager lifetimeManager = null, params InjectionMember[] injectionMembers)

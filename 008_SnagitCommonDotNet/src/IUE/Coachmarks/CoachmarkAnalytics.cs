@@ -49,13 +49,13 @@ namespace SnagitCommonDotNet.IUE.Coachmarks
         {
             // True means the editor; any other process value picks the capture variant of each
             // event.
-            var processType = process == SnagitProcess.Editor;
+            var isEditor = process == SnagitProcess.Editor;
             switch (walkthroughMode)
             {
-                case OnboardingEnum.None: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingNoThanksWelcomeEdit : TrackerEvent.OnboardingNoThanksWelcomeCap); break;
-                case OnboardingEnum.QuickVideo: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartQVWelcomeEdit : TrackerEvent.OnboardingStartQVWelcomeCap); break;
-                case OnboardingEnum.EnhancedScreenshots: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartESWelcomeEdit : TrackerEvent.OnboardingStartESWelcomeCap); break;
-                case OnboardingEnum.VisualDocs: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, processType ? TrackerEvent.OnboardingStartVDWelcomeEdit : TrackerEvent.OnboardingStartVDWelcomeCap); break;
+                case OnboardingEnum.None: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, isEditor ? TrackerEvent.OnboardingNoThanksWelcomeEdit : TrackerEvent.OnboardingNoThanksWelcomeCap); break;
+                case OnboardingEnum.QuickVideo: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, isEditor ? TrackerEvent.OnboardingStartQVWelcomeEdit : TrackerEvent.OnboardingStartQVWelcomeCap); break;
+                case OnboardingEnum.EnhancedScreenshots: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, isEditor ? TrackerEvent.OnboardingStartESWelcomeEdit : TrackerEvent.OnboardingStartESWelcomeCap); break;
+                case OnboardingEnum.VisualDocs: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, isEditor ? TrackerEvent.OnboardingStartVDWelcomeEdit : TrackerEvent.OnboardingStartVDWelcomeCap); break;
                 default: throw new ArgumentOutOfRangeException(nameof(walkthroughMode), walkthroughMode, null);
             }
         }
@@ -64,12 +64,12 @@ namespace SnagitCommonDotNet.IUE.Coachmarks
             OnboardingEnum walkthroughMode, WorkflowStartedFrom workflowStartedFrom)
         {
             // True selects the welcome-window completion event, false the learning-center one.
-            bool process = workflowStartedFrom == WorkflowStartedFrom.WelcomeWindow;
+            bool startedFromWelcome = workflowStartedFrom == WorkflowStartedFrom.WelcomeWindow;
             switch (walkthroughMode)
             {
-                case OnboardingEnum.QuickVideo: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, process ? TrackerEvent.OnboardingCompletedQVWelcome : TrackerEvent.OnboardingCompletedQVLearningCenter); break;
-                case OnboardingEnum.EnhancedScreenshots: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, process ? TrackerEvent.OnboardingCompletedESWelcome : TrackerEvent.OnboardingCompletedESLearningCenter); break;
-                case OnboardingEnum.VisualDocs: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, process ? TrackerEvent.OnboardingCompletedVDWelcome : TrackerEvent.OnboardingCompletedVDLearningCenter); break;
+                case OnboardingEnum.QuickVideo: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, startedFromWelcome ? TrackerEvent.OnboardingCompletedQVWelcome : TrackerEvent.OnboardingCompletedQVLearningCenter); break;
+                case OnboardingEnum.EnhancedScreenshots: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, startedFromWelcome ? TrackerEvent.OnboardingCompletedESWelcome : TrackerEvent.OnboardingCompletedESLearningCenter); break;
+                case OnboardingEnum.VisualDocs: _trackerbirdController?.TrackEventUnderGroup(TrackerGroup.Onboarding, startedFromWelcome ? TrackerEvent.OnboardingCompletedVDWelcome : TrackerEvent.OnboardingCompletedVDLearningCenter); break;
                 // OnboardingEnum.None has no completion event and throws here, unlike starts from
                 // the welcome window.
                 default: throw new ArgumentOutOfRangeException(nameof(walkthroughMode), walkthroughMode, null);

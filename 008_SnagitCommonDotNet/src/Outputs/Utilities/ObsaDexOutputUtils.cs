@@ -6,6 +6,7 @@ using System.Windows.Media.Imaging;
 using SnagitCommonDotNet.Outputs.Resolver;
 using SnagitCommonDotNet.Utilities;
 using static ObsaDex.DependencyInjection.Dependency;
+using ObsaDex.ExtensibilityFramework.Plugins;
 using ObsaDex.ExtensibilityFramework.Plugins.Output;
 
 namespace SnagitCommonDotNet.Outputs.Utilities
@@ -87,7 +88,7 @@ namespace SnagitCommonDotNet.Outputs.Utilities
 
         public bool SnagitCanUseThisArchitectureVersion(Version architectureVersion, out bool pluginIsNewer)
         {
-            var architectureVersionForSnagit = Version.Parse("2.5.1.0");
+            var architectureVersionForSnagit = Version.Parse(CurrentVersion.ArchitectureVersion);
             pluginIsNewer = architectureVersion > architectureVersionForSnagit;
             // Snagit can use the plugin when
             // - the major versions are the same
